@@ -1,0 +1,84 @@
+using DG.Tweening;
+using QuaroRio.Entities;
+
+namespace QuaroRio.Application.Misc.Buttons
+{
+    public class Social : Button
+    {
+        [UnityEngine.HeaderAttribute("Entity references")]
+        public Controller controller;
+
+        [UnityEngine.HeaderAttribute("Social references")]
+        public Node background;
+
+        [UnityEngine.HeaderAttribute("SocialButton settings")]
+        public string index;
+
+        protected override void OnCreate()
+        {
+            base.OnCreate();
+            // The storage key in index marks this button's one-time reward. The badge shows until
+            // it is claimed.
+            if (!Storage.GetBool(index))
+            {
+                background.Create(true);
+                background.SetPosition(0d, 35d);
+                background.SetFade(0);
+                background.Spawn
+                (
+                    background.Sequence
+                    (
+                        background.Delay(1),
+                        background.Fade(0.6, 1).SetEase(Ease.OutElastic, 0f, 0.6f)
+                    ),
+                    background.Sequence
+                    (
+                        background.Delay(1),
+                        background.MoveBy(0.6, 0, -100).SetEase(Ease.OutElastic, 0f, 0.6f)
+                    )
+                );
+            }
+        }
+
+        protected override void OnDestroy()
+        {
+            base.OnDestroy();
+            background.Destroy(true);
+        }
+
+        protected override void OnPointerClick()
+        {
+            base.OnPointerClick();
+            // Only reacts while the badge exists, so the reward of 50 is granted once.
+            if (background.states.create)
+            {
+                background.Spawn
+                (
+                    background.Sequence
+                    (
+                        background.Fade(0.6, 0).SetEase(Ease.InElastic, 0f, 0.6f)
+                    ),
+                    background.Sequence
+                    (
+                        background.MoveBy(0.6, 0, 100).SetEase(Ease.InElastic, 0f, 0.6f),
+                        background.Finish(() =>
+                        {
+                            background.Destroy(true);
+                        })
+                    )
+                );
+                // The flag is saved and the popup shown 0.5 s later, during the badge's 0.6 s exit
+                // animation.
+                this.Sequence
+                (
+                    Tweener_Delay.Delay(this, 0.5),
+                    Tweener_Misc.Finish(this, () =>
+                    {
+                        Storage.SetBool(index, true);
+                        controller.popups.currency.promotion.Show(50);
+                    })
+                );
+            }
+        }
+    }
+}
