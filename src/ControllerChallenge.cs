@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using QuaroRio.Application.Entities;
 using QuaroRio.Misc;
 using QuaroRio.Platform;
+using Firebase = QuaroRio.Platform.Firebase;
 namespace QuaroRio.Application {
 public class ControllerChallenge : Entity
 {

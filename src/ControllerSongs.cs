@@ -7,6 +7,7 @@ using UnityEngine;
 using Beebyte.Obfuscator;
 using QuaroRio.Misc;
 using QuaroRio.Platform;
+using Firebase = QuaroRio.Platform.Firebase;
 
 namespace QuaroRio.Application {
     [SkipAttribute]
