@@ -1,0 +1,175 @@
+// Stand-in for the engine's player loop (HOST: Engine.Frame / Engine.Clear), messages by name, Time, Physics and Input.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+
+namespace UnityEngine
+{
+    public static class Engine
+    {
+        internal static readonly List<GameObject> objects = new List<GameObject>();
+        static readonly Dictionary<(Type, string, bool), (MethodInfo, bool)> methods = new Dictionary<(Type, string, bool), (MethodInfo, bool)>();
+
+        /// <summary>HOST: runs one frame of the player loop.</summary>
+        public static void Frame(float deltaTime)
+        {
+            Time.frameCount++;
+            Time.deltaTime = deltaTime;
+            Time.now += deltaTime;
+            var scene = objects.ToArray();
+            foreach (var go in scene) if (go.activeInHierarchy) Wake(go);
+            foreach (var mb in Live<MonoBehaviour>(scene, true))
+                if (!mb.started) { mb.started = true; Send(mb, "Start"); }
+            foreach (var mb in Live<MonoBehaviour>(scene, true)) if (mb.started) Send(mb, "Update");
+            foreach (var mb in Live<MonoBehaviour>(scene, false))
+                foreach (var c in mb.coroutines.ToArray())
+                    if (c.frame < Time.frameCount && Time.now >= c.wakeAt && mb.coroutines.Contains(c) && mb.gameObject.activeInHierarchy) Step(mb, c);
+            foreach (var rb in Live<Rigidbody>(scene, false)) rb.Integrate(deltaTime);
+            foreach (var ps in Live<ParticleSystem>(scene, false)) ps.Tick(deltaTime);
+            foreach (var a in Live<AudioSource>(scene, true)) a.Tick(deltaTime);
+            DG.Tweening.DOTween.ManualUpdate(deltaTime, deltaTime);
+            foreach (var mb in Live<MonoBehaviour>(scene, true)) if (mb.started) Send(mb, "LateUpdate");
+        }
+
+        /// <summary>HOST: forgets every object and resets Time, Input and Physics.gravity (for a new scene).</summary>
+        public static void Clear()
+        {
+            foreach (var go in objects) { go.destroyed = true; foreach (var c in go.components) c.destroyed = true; }
+            objects.Clear();
+            Time.frameCount = 0;
+            Time.deltaTime = 0;
+            Time.now = 0;
+            Physics.gravity = Physics.defaultGravity;
+            Input.Reset();
+        }
+
+        static IEnumerable<T> Live<T>(GameObject[] scene, bool enabledOnly) where T : Component
+        {
+            foreach (var go in scene)
+                if (go.activeInHierarchy)
+                    foreach (var c in go.components.ToArray())
+                        if (c is T t && !c.destroyed && go.activeInHierarchy && (!enabledOnly || !(c is Behaviour b) || b.enabled))
+                            yield return t;
+        }
+
+        // Sends Awake to behaviours that have not had it and OnEnable / OnDisable where the state changed, on the whole subtree.
+        internal static void Activate(GameObject go)
+        {
+            if (go.activeInHierarchy) Wake(go);
+            else
+                foreach (var c in go.components.ToArray())
+                    if (c is MonoBehaviour mb) { mb.StopAllCoroutines(); Refresh(mb); }
+            foreach (var child in go.transform.children.ToArray()) Activate(child.gameObject);
+        }
+
+        internal static void Wake(GameObject go)
+        {
+            foreach (var c in go.components.ToArray())
+                if (c is MonoBehaviour mb && !mb.destroyed)
+                {
+                    if (!mb.awoken) { mb.awoken = true; Send(mb, "Awake"); }
+                    Refresh(mb);
+                }
+        }
+
+        internal static void Refresh(MonoBehaviour mb)
+        {
+            var on = mb.awoken && mb.isActiveAndEnabled;
+            if (on == mb.onEnabled) return;
+            mb.onEnabled = on;
+            Send(mb, on ? "OnEnable" : "OnDisable");
+        }
+
+        internal static void Destroy(GameObject go)
+        {
+            if (go.destroyed) return;
+            go.transform.Attach(null);
+            Mark(go);
+        }
+
+        static void Mark(GameObject go)
+        {
+            foreach (var c in go.components.ToArray())
+            {
+                c.destroyed = true;
+                if (c is MonoBehaviour mb) { mb.StopAllCoroutines(); Refresh(mb); }
+            }
+            go.destroyed = true;
+            objects.Remove(go);
+            foreach (var child in go.transform.children.ToArray()) Mark(child.gameObject);
+        }
+
+        // Calls the method of that name (any visibility, most-derived declaration) with no argument or the value.
+        internal static void Send(Component target, string name, object value = null)
+        {
+            var key = (target.GetType(), name, value != null);
+            if (!methods.TryGetValue(key, out var found))
+            {
+                MethodInfo m = null;
+                for (var t = key.Item1; m == null && t != typeof(Component); t = t.BaseType)
+                    m = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
+                        .Where(x => x.Name == name && !x.IsGenericMethod && x.GetParameters().Length <= 1)
+                        .OrderBy(x => x.GetParameters().Length == (value != null ? 1 : 0) ? 0 : 1).FirstOrDefault();
+                methods[key] = found = (m, m?.GetParameters().Length == 1);
+            }
+            if (found.Item1 == null) return;
+            try { found.Item1.Invoke(target, found.Item2 ? new[] { value } : null); }
+            catch (TargetInvocationException e) { Debug.LogException(e.InnerException, target); }
+        }
+
+        internal static void Step(MonoBehaviour mb, Coroutine c)
+        {
+            c.frame = Time.frameCount;
+            bool more;
+            try { more = c.routine.MoveNext(); }
+            catch (Exception e) { Debug.LogException(e, mb); more = false; }
+            if (!more) { mb.coroutines.Remove(c); return; }
+            c.wakeAt = c.routine.Current is WaitForSeconds w ? Time.now + w.seconds : 0;
+        }
+    }
+
+    public static class Time
+    {
+        internal static double now;
+        public static float deltaTime { get; internal set; }
+        public static float time => (float)now;
+        public static int frameCount { get; internal set; }
+    }
+
+    public static class Physics
+    {
+        internal static readonly Vector3 defaultGravity = new Vector3(0, -9.81f, 0);
+        public static Vector3 gravity = defaultGravity;
+    }
+
+    public static class Input
+    {
+        static bool held;
+        static int downFrame = -1, upFrame = -1;
+
+        public static Vector3 mousePosition { get; private set; }
+        public static bool GetMouseButton(int button) => button == 0 && held;
+        public static bool GetMouseButtonDown(int button) => button == 0 && downFrame == Time.frameCount;
+        public static bool GetMouseButtonUp(int button) => button == 0 && upFrame == Time.frameCount;
+
+        /// <summary>HOST: the pointer's state for the next frame; Down / Up hold only during the frame after a change.</summary>
+        public static void SetMouse(bool down, Vector3 position)
+        {
+            mousePosition = position;
+            if (down != held)
+            {
+                if (down) downFrame = Time.frameCount + 1;
+                else upFrame = Time.frameCount + 1;
+            }
+            held = down;
+        }
+
+        internal static void Reset()
+        {
+            held = false;
+            downFrame = upFrame = -1;
+            mousePosition = Vector3.zero;
+        }
+    }
+}
