@@ -157,6 +157,7 @@ namespace QuaroRio.Application
 						UpdateIndexes();
 						controller.control.OnGame();
 						controller.counter.OnGame();
+						controller.controllers.mission.OnGame();
 						controller.generator.OnGame();
 						break;
 					case Controller.State.REVIVE:
@@ -180,6 +181,7 @@ namespace QuaroRio.Application
 			controller.cameras.main.StopTweens();
 			controller.control.OnFinish();
 			controller.counter.OnFinish();
+			controller.controllers.mission.OnFinish();
 			// From the store, the scene resets and play restarts at once. From game or revive, an
 			// ad runs first: the first callback restarts, and the second resumes music and shows
 			// or removes the process popup.

@@ -118,6 +118,7 @@ namespace QuaroRio.Application.Entities {
                     TrackCounter.OnCounter(Platform.CountType.OS_BOOST);
                     Tracker.StatusChange.Send();
                     characterStatus = CharacterStatus.BOOST;
+                    controller.controllers.mission.OnBoost();
                 }
                 OnTrail(1);
             }
@@ -584,6 +585,7 @@ namespace QuaroRio.Application.Entities {
         /// </summary>
         private void Jump() {
 
+            controller.controllers.mission.OnJump();
             this.ResetVelocity();
             ball.Sequence(ball.Scale(0.01f, 1.1f, 0.6f, 1.1f)
                 .SetEase(Ease.InOutBounce),
