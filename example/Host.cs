@@ -68,7 +68,7 @@ namespace Example
             Touch();
         }
 
-        /// <summary>A horizontal drag: press, move by at most 20 pixels a frame, release.</summary>
+        /// <summary>A horizontal drag: press, move by at most 60 pixels a frame, release.</summary>
         void Drag(float pixels)
         {
             var moved = 0f;
@@ -76,7 +76,7 @@ namespace Example
             Frame();
             while (moved != pixels)
             {
-                moved += Mathf.Clamp(pixels - moved, -20, 20);
+                moved += Mathf.Clamp(pixels - moved, -60, 60);
                 Input.SetMouse(true, new Vector3(moved, 0, 0));
                 Frame();
             }

@@ -56,6 +56,7 @@ namespace Example
             environment.background.gameObject.AddComponent<SpriteRenderer>();
             controller.cameras.main.gameObject.AddComponent<Camera>();
             controller.cameras.main.transform.SetParent(controller.cameras.parent.transform, false);
+            controller.character.transform.position = new Vector3(0, 5, -7);
             var body = controller.character.gameObject.AddComponent<Rigidbody>();
             body.useGravity = false;
             body.isKinematic = true;

@@ -14,7 +14,7 @@ namespace QuaroRio.Application.Screens
         }
     }
 
-    /// <summary>The offer to go on; a tap continues the run on a new plate.</summary>
+    /// <summary>The offer to go on; a tap continues the run (GAME from REVIVE puts in a new plate).</summary>
     public class Revive : Popups.Window
     {
         protected override Controller.State Own => Controller.State.REVIVE;
@@ -22,9 +22,7 @@ namespace QuaroRio.Application.Screens
         protected override void OnPointerClick()
         {
             base.OnPointerClick();
-            if (controller.state != Controller.State.REVIVE) return;
-            controller.character.ReplaceCurrentPlate();
-            controller.ChangeState(Controller.State.GAME);
+            if (controller.state == Controller.State.REVIVE) controller.ChangeState(Controller.State.GAME);
         }
     }
 

@@ -1,0 +1,118 @@
+using System.Linq;
+using QuaroRio.Application.Entities;
+using UnityEngine;
+using Xunit;
+using Controller = QuaroRio.Application.Controller;
+
+namespace Tests
+{
+    public class BounceTests
+    {
+        static Rigidbody Body(Example.Host host) => host.scene.controller.character.GetComponent<Rigidbody>();
+
+        [Fact]
+        public void LandingOnANormalArchPaintsBouncesAndStartsTheMusic()
+        {
+            var host = Play.Game();
+            var controller = host.scene.controller;
+            Assert.True(Play.Until(host, () => Body(host).velocity.y > 30));
+            Assert.Equal(60, Body(host).velocity.y, 0);
+            var plate = Play.Below(host);
+            Assert.Contains(plate.archList, a => a.listCD.Any(splash => splash.states.create));
+            Assert.True(controller.screens.game.levelProcess.states.create);
+            Assert.True(controller.controllers.songs.audioSource.isPlaying);
+            Assert.Equal(Controller.State.GAME, controller.state);
+        }
+
+        [Fact]
+        public void PassingScoresAndThreeInARowBoostThroughAFailArch()
+        {
+            var host = Play.Game("level_map", "0|6|0|0");
+            var controller = host.scene.controller;
+            Play.Pass(host, 1);
+            Assert.Equal(1, controller.counter.score);
+            Assert.Equal(1 / 6f, controller.GetLevelProgress(), 3);
+            Assert.False(controller.character.IsBoost());
+            Play.Pass(host, 2);
+            Assert.Equal(1 + 2 + 3, controller.counter.score);
+            Assert.True(controller.character.IsBoost());
+            var plate = Play.Below(host);
+            Assert.True(Play.Align(host, "Fail"));
+            Assert.True(Play.Until(host, () => plate.isBreakOut));
+            Assert.Equal(Controller.State.GAME, controller.state);
+            Assert.Equal(1 + 2 + 3 + 4, controller.counter.score);
+            Assert.NotNull(controller.cameras.main.GetTween("shake"));
+            Assert.False(controller.character.IsBoost());
+        }
+
+        [Fact]
+        public void FinishArchEndsTheLevelAndStartsTheNext()
+        {
+            var host = Play.Game("level_map", "3|0|0|0");
+            var controller = host.scene.controller;
+            Play.Pass(host, 3);
+            Assert.True(Play.Until(host, () => controller.counter.values.level == 1));
+            Assert.Equal(GameMode.ENDLESS, controller.generator.components.plate.gameMode);
+            Assert.Equal(1, controller.counter.values.plateIndex);
+            Assert.True(controller.counter.nextLevel);
+            // Storage of a finished tutorial level, then the unlock-skin prompt that pauses play.
+            Assert.True(QuaroRio.Storage.GetBool("tutorial"));
+            host.Run("wait 1.6");
+            Assert.True(controller.popups.unlock.skin.states.create);
+            Assert.True(controller.IsPause());
+            host.Run("tap skin");
+            host.Run("wait 0.75");
+            Assert.False(controller.IsPause());
+            // Back at the top once play resumes, over the next level's plates.
+            Assert.InRange(controller.character.GetPositionY(), -10, 0.1f);
+            Assert.True(controller.counter.IsPlateUnlock(1));
+        }
+
+        [Fact]
+        public void FailArchLosesThenReviveGoesOnAndSkipRestarts()
+        {
+            var host = Play.Game("level_map", "0|6|0|0");
+            var controller = host.scene.controller;
+            Play.Pass(host, 1);
+            Assert.True(Play.Align(host, "Fail"));
+            Assert.True(Play.Until(host, () => controller.state == Controller.State.LOSE));
+            Assert.Equal(1, controller.counter.values.levelMissing);
+            host.Run("wait 1");
+            Assert.Equal("state=REVIVE screen=revive", string.Join(" ", host.Status().Split(' ').Take(2)));
+            var failed = controller.character.GetPlate();
+            host.Run("tap revive");
+            Assert.Equal(Controller.State.GAME, controller.state);
+            Assert.NotSame(failed, controller.character.GetPlate());
+            Assert.False(failed.states.create);
+            host.Run("wait 0.5");
+            Assert.True(Body(host).velocity.magnitude > 0);
+
+            Play.Pass(host, 1);
+            Assert.True(Play.Align(host, "Fail"));
+            Assert.True(Play.Until(host, () => controller.state == Controller.State.LOSE));
+            host.Run("wait 1");
+            var games = controller.counter.values.games;
+            host.Run("state FINISH");
+            Assert.Equal(Controller.State.GAME, controller.state);
+            Assert.Equal(games + 1, controller.counter.values.games);
+            Assert.Equal(0, controller.counter.score);
+        }
+
+        [Fact]
+        public void OfflineLossGoesToFinishWithoutRevive()
+        {
+            var host = Play.Game("level_map", "0|6|0|0");
+            var controller = host.scene.controller;
+            host.Run("offline");
+            Play.Pass(host, 1);
+            Assert.True(Play.Align(host, "Fail"));
+            Assert.True(Play.Until(host, () => controller.state == Controller.State.FINISH));
+            Assert.False(controller.counter.nextLevel);
+            host.Run("wait 0.5");
+            Assert.True(controller.screens.finish.states.create);
+            host.Run("tap finish");
+            host.Run("wait 1");
+            Assert.Equal(Controller.State.GAME, controller.state);
+        }
+    }
+}

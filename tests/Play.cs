@@ -1,0 +1,99 @@
+using System;
+using System.IO;
+using System.Linq;
+using Example;
+using Newtonsoft.Json.Linq;
+using QuaroRio.Application.Entities;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Tests
+{
+    /// <summary>
+    /// Starts the host's scene with its own storage and remote config, and plays it as a player
+    /// would: turning the tower so that an arch of a kind, or a gap, is under the ball.
+    /// </summary>
+    public static class Play
+    {
+        static readonly string defaults = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "remote-config.json"));
+
+        /// <summary>A new scene on fresh storage; config pairs override the served values.</summary>
+        public static Host Start(params object[] config)
+        {
+            var folder = Directory.CreateTempSubdirectory("game-test").FullName;
+            UnityEngine.Application.persistentDataPath = folder;
+            UnityEngine.Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+            var values = JObject.Parse(defaults);
+            for (var i = 0; i < config.Length; i += 2) values[(string)config[i]] = JToken.FromObject(config[i + 1]);
+            File.WriteAllText(Path.Combine(folder, "config.json"), values.ToString());
+            Services.RemoteConfig.Path = Path.Combine(folder, "config.json");
+            Services.AppStore.Clear();
+            return new Host();
+        }
+
+        /// <summary>The host after start-up, in GAME.</summary>
+        public static Host Game(params object[] config)
+        {
+            var host = Start(config);
+            host.Run("wait 2");
+            return host;
+        }
+
+        /// <summary>The highest whole plate below the ball.</summary>
+        public static Plate Below(Host host)
+        {
+            var ball = host.scene.controller.character.transform.position.y;
+            return host.scene.controller.environment.parent.transform.Cast<Transform>()
+                .Select(t => t.GetComponent<Plate>())
+                .Where(p => p && p.isActiveAndEnabled && !p.isBreakOut && p.transform.position.y < ball)
+                .OrderByDescending(p => p.transform.position.y).FirstOrDefault();
+        }
+
+        /// <summary>
+        /// Drags the tower so that the middle of the nearest arch tagged so (a gap when tag is null)
+        /// of the plate below is under the ball; false when that plate has none.
+        /// </summary>
+        public static bool Align(Host host, string tag)
+        {
+            var plate = Below(host);
+            var ball = host.scene.controller.character.transform.position;
+            var local = Quaternion.Inverse(plate.transform.rotation) * (ball - plate.transform.position);
+            var angle = Mathf.Atan2(local.x, local.z) * Mathf.Rad2Deg;
+            var turns = Enumerable.Range(0, 8).Where(i => tag == null
+                    ? plate.archList.All(a => (int)Mathf.Round(a.transform.localEulerAngles.y) != i * 45)
+                    : plate.archList.Any(a => (int)Mathf.Round(a.transform.localEulerAngles.y) == i * 45 && a.CompareTag(tag)))
+                .Select(i => Mathf.DeltaAngle(i * 45 + 22.5f, angle)).OrderBy(Mathf.Abs).ToArray();
+            // Control turns the tower half a degree for each pixel dragged.
+            if (turns.Length > 0) host.Run("drag " + Mathf.Round(turns[0] * 2));
+            return turns.Length > 0;
+        }
+
+        /// <summary>Drops the ball through a gap of each of the next plates.</summary>
+        public static void Pass(Host host, int plates)
+        {
+            var ball = host.scene.controller.character.transform;
+            Plate plate = null;
+            for (var i = 0; i < plates; i++)
+            {
+                plate = Below(host);
+                Assert.True(Align(host, null));
+                Assert.True(Until(host, () => ball.position.y < plate.transform.position.y));
+            }
+            // A plate left 2 above the ball breaks and scores.
+            Assert.True(Until(host, () => plate.isBreakOut));
+        }
+
+        /// <summary>Runs frames until the condition holds, at most the seconds given.</summary>
+        public static bool Until(Host host, Func<bool> condition, float seconds = 5)
+        {
+            for (var i = 0; i < seconds / Host.Step; i++)
+            {
+                if (condition()) return true;
+                host.Frame();
+            }
+            return condition();
+        }
+    }
+}
