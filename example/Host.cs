@@ -86,10 +86,9 @@ namespace Example
 
         bool Tap(string name)
         {
-            var target = scene.root.GetComponentsInChildren<Transform>().FirstOrDefault(t => t.name == name);
-            var handler = target ? target.GetComponent<QuaroRio.Entities.Button>() as IPointerClickHandler : null;
-            handler?.OnPointerClick(new PointerEventData(null));
-            return handler != null;
+            IPointerClickHandler button = scene.root.GetComponentsInChildren<QuaroRio.Entities.Button>().FirstOrDefault(b => b.name == name);
+            button?.OnPointerClick(new PointerEventData(null));
+            return button != null;
         }
 
         /// <summary>

@@ -39,6 +39,7 @@ namespace Tests
             var plate = Play.Below(host);
             Assert.True(Play.Align(host, "Fail"));
             Assert.True(Play.Until(host, () => plate.isBreakOut));
+            Assert.Contains(plate.archList, a => a.CompareTag("Fail") && a.listCD.Count > 0);
             Assert.Equal(Controller.State.GAME, controller.state);
             Assert.Equal(1 + 2 + 3 + 4, controller.counter.score);
             Assert.NotNull(controller.cameras.main.GetTween("shake"));
@@ -74,7 +75,7 @@ namespace Tests
             var host = Play.Game("level_map", "0|6|0|0");
             var controller = host.scene.controller;
             Play.Pass(host, 1);
-            Assert.True(Play.Align(host, "Fail"));
+            Play.Land(host, "Fail");
             Assert.True(Play.Until(host, () => controller.state == Controller.State.LOSE));
             Assert.Equal(1, controller.counter.values.levelMissing);
             host.Run("wait 1");
@@ -88,7 +89,7 @@ namespace Tests
             Assert.True(Body(host).velocity.magnitude > 0);
 
             Play.Pass(host, 1);
-            Assert.True(Play.Align(host, "Fail"));
+            Play.Land(host, "Fail");
             Assert.True(Play.Until(host, () => controller.state == Controller.State.LOSE));
             host.Run("wait 1");
             var games = controller.counter.values.games;
@@ -105,11 +106,12 @@ namespace Tests
             var controller = host.scene.controller;
             host.Run("offline");
             Play.Pass(host, 1);
-            Assert.True(Play.Align(host, "Fail"));
+            Play.Land(host, "Fail");
             Assert.True(Play.Until(host, () => controller.state == Controller.State.FINISH));
             Assert.False(controller.counter.nextLevel);
             host.Run("wait 0.5");
             Assert.True(controller.screens.finish.states.create);
+            Assert.Equal("retry", controller.GetScreenName());
             host.Run("tap finish");
             host.Run("wait 1");
             Assert.Equal(Controller.State.GAME, controller.state);

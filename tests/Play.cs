@@ -30,6 +30,8 @@ namespace Tests
             File.WriteAllText(Path.Combine(folder, "config.json"), values.ToString());
             Services.RemoteConfig.Path = Path.Combine(folder, "config.json");
             Services.AppStore.Clear();
+            // The same turns of the plates every run.
+            UnityEngine.Random.InitState(7);
             return new Host();
         }
 
@@ -83,6 +85,18 @@ namespace Tests
             }
             // A plate left 2 above the ball breaks and scores.
             Assert.True(Until(host, () => plate.isBreakOut));
+        }
+
+        /// <summary>
+        /// Waits for the ball to bounce (or the run to stop), then, while it rises, turns an arch
+        /// tagged so under it.
+        /// </summary>
+        public static void Land(Host host, string tag)
+        {
+            var controller = host.scene.controller;
+            Assert.True(Until(host, () => controller.character.GetComponent<Rigidbody>().velocity.y > 0
+                || controller.state != QuaroRio.Application.Controller.State.GAME));
+            if (controller.state == QuaroRio.Application.Controller.State.GAME) Assert.True(Align(host, tag));
         }
 
         /// <summary>Runs frames until the condition holds, at most the seconds given.</summary>
