@@ -27,19 +27,22 @@ namespace Tests
         [Fact]
         public void PassingScoresAndThreeInARowBoostThroughAFailArch()
         {
-            var host = Play.Game("level_map", "0|6|0|0");
+            // A slow fall leaves time to turn the tower between passes.
+            var host = Play.Game("level_map", "0|2|0|4", "physic_gravity", -20, "ball_velocity", 20);
             var controller = host.scene.controller;
             Play.Pass(host, 1);
             Assert.Equal(1, controller.counter.score);
             Assert.Equal(1 / 6f, controller.GetLevelProgress(), 3);
             Assert.False(controller.character.IsBoost());
-            Play.Pass(host, 2);
+            Play.Pass(host, 1);
+            // The third pass in a row, and a landing on a Fail arch of the plate after it.
+            var plates = Play.Below(host, 2);
+            Assert.True(Play.Align(host, null, "Fail"));
+            Assert.True(Play.Until(host, () => plates[0].isBreakOut));
             Assert.Equal(1 + 2 + 3, controller.counter.score);
             Assert.True(controller.character.IsBoost());
-            var plate = Play.Below(host);
-            Assert.True(Play.Align(host, "Fail"));
-            Assert.True(Play.Until(host, () => plate.isBreakOut));
-            Assert.Contains(plate.archList, a => a.CompareTag("Fail") && a.listCD.Count > 0);
+            Assert.True(Play.Until(host, () => plates[1].isBreakOut));
+            Assert.Contains(plates[1].archList, a => a.CompareTag("Fail") && a.listCD.Count > 0);
             Assert.Equal(Controller.State.GAME, controller.state);
             Assert.Equal(1 + 2 + 3 + 4, controller.counter.score);
             Assert.NotNull(controller.cameras.main.GetTween("shake"));

@@ -43,32 +43,38 @@ namespace Tests
             return host;
         }
 
-        /// <summary>The highest whole plate below the ball.</summary>
-        public static Plate Below(Host host)
+        /// <summary>The whole plates below the ball, top down.</summary>
+        public static Plate[] Below(Host host, int count)
         {
             var ball = host.scene.controller.character.transform.position.y;
             return host.scene.controller.environment.parent.transform.Cast<Transform>()
                 .Select(t => t.GetComponent<Plate>())
                 .Where(p => p && p.isActiveAndEnabled && !p.isBreakOut && p.transform.position.y < ball)
-                .OrderByDescending(p => p.transform.position.y).FirstOrDefault();
+                .OrderByDescending(p => p.transform.position.y).Take(count).ToArray();
         }
 
+        public static Plate Below(Host host) => Below(host, 1).FirstOrDefault();
+
         /// <summary>
-        /// Drags the tower so that the middle of the nearest arch tagged so (a gap when tag is null)
-        /// of the plate below is under the ball; false when that plate has none.
+        /// Drags the tower the least so that, on each of the next plates in turn, the ball is over
+        /// the middle part of an arch with that tag (of a gap where the tag is null); false when no
+        /// turn does.
         /// </summary>
-        public static bool Align(Host host, string tag)
+        public static bool Align(Host host, params string[] tags)
         {
-            var plate = Below(host);
+            tags ??= new string[1];
+            var plates = Below(host, tags.Length);
             var ball = host.scene.controller.character.transform.position;
-            var local = Quaternion.Inverse(plate.transform.rotation) * (ball - plate.transform.position);
-            var angle = Mathf.Atan2(local.x, local.z) * Mathf.Rad2Deg;
-            var turns = Enumerable.Range(0, 8).Where(i => tag == null
-                    ? plate.archList.All(a => (int)Mathf.Round(a.transform.localEulerAngles.y) != i * 45)
-                    : plate.archList.Any(a => (int)Mathf.Round(a.transform.localEulerAngles.y) == i * 45 && a.CompareTag(tag)))
-                .Select(i => Mathf.DeltaAngle(i * 45 + 22.5f, angle)).OrderBy(Mathf.Abs).ToArray();
+            var turns = Enumerable.Range(-180, 360).Where(turn => plates.Length == tags.Length && plates.Select((plate, i) =>
+            {
+                var local = Quaternion.Inverse(plate.transform.rotation) * (ball - plate.transform.position);
+                var angle = Mathf.Repeat(Mathf.Atan2(local.x, local.z) * Mathf.Rad2Deg - turn, 360);
+                var segment = (int)(angle / 45);
+                var arch = plate.archList.FirstOrDefault(a => (int)Mathf.Round(a.transform.localEulerAngles.y) == segment * 45);
+                return Mathf.Abs(angle - segment * 45 - 22.5f) < 12 && (tags[i] == null ? arch == null : arch != null && arch.CompareTag(tags[i]));
+            }).All(fits => fits)).OrderBy(Mathf.Abs).ToArray();
             // Control turns the tower half a degree for each pixel dragged.
-            if (turns.Length > 0) host.Run("drag " + Mathf.Round(turns[0] * 2));
+            if (turns.Length > 0) host.Run("drag " + turns[0] * 2);
             return turns.Length > 0;
         }
 
