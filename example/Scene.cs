@@ -48,6 +48,7 @@ namespace Example
             prefabs.SetActive(false);
             Fill(controller, root.transform);
             present = Add<Present>(root.transform, "Present");
+            present.text1.format = "{0}:{1}";
             social = Add<Social>(root.transform, "Social");
             social.index = "social.reward";
 
