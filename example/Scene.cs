@@ -149,15 +149,16 @@ namespace Example
             return plate;
         }
 
-        /// <summary>An effect whose particle systems play for a moment and then stop.</summary>
+        /// <summary>
+        /// An effect whose particle systems play for a moment and then stop; the system it plays
+        /// sits on its own object, so that it hears the stop.
+        /// </summary>
         T Effect<T>(string name) where T : Node
         {
             var effect = Add<T>(prefabs.transform, name);
-            if (effect is ArchBroken broken)
-            {
-                broken.gameObject.AddComponent<ParticleSystem>();
-                broken.material = new Material(Shader.Find("Standard"));
-            }
+            var played = effect.gameObject.AddComponent<ParticleSystem>();
+            (typeof(T).GetField("particleSystem") ?? typeof(T).GetField("drop"))?.SetValue(effect, played);
+            if (effect is ArchBroken broken) broken.material = new Material(Shader.Find("Standard"));
             return effect;
         }
     }
