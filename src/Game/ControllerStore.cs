@@ -19,7 +19,6 @@ namespace QuaroRio.Application
 
 		public Type type;
 		public int id;
-		public int price;
 		public bool owned;
 	}
 
@@ -52,7 +51,6 @@ namespace QuaroRio.Application
 			var item = new Item();
 			item.type = type;
 			item.id = id;
-			item.price = price;
 			item.owned = price <= 0 || Storage.GetBool(Key(type) + "." + id);
 			items.Add(item);
 		}

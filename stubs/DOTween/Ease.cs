@@ -3,7 +3,7 @@ using System;
 
 namespace DG.Tweening
 {
-    public enum Ease { Unset, Linear, InSine, OutSine, InOutSine, InQuad, OutQuad, InOutQuad, InElastic, OutElastic, InOutElastic, InBounce, OutBounce, InOutBounce }
+    public enum Ease { Unset, Linear, InSine, InOutSine, InElastic, OutElastic, InOutBounce }
 
     /// <summary>Maps a linear progress 0..1 to the eased progress (Unset is the default OutQuad).</summary>
     internal static class EaseCurve
@@ -16,21 +16,11 @@ namespace DG.Tweening
             {
                 case Ease.Linear: return t;
                 case Ease.InSine: return 1 - (float)Math.Cos(t * Math.PI / 2);
-                case Ease.OutSine: return (float)Math.Sin(t * Math.PI / 2);
                 case Ease.InOutSine: return -0.5f * ((float)Math.Cos(Math.PI * t) - 1);
-                case Ease.InQuad: return t * t;
-                case Ease.InOutQuad: return t < 0.5f ? 2 * t * t : 1 - 2 * (1 - t) * (1 - t);
                 case Ease.InElastic: return InElastic(t, amplitude, period > 0 ? period : 0.3f);
                 case Ease.OutElastic: return 1 - InElastic(1 - t, amplitude, period > 0 ? period : 0.3f);
-                case Ease.InOutElastic:
-                    {
-                        float p = period > 0 ? period : 0.45f;
-                        return t < 0.5f ? InElastic(2 * t, amplitude, p) / 2 : 1 - InElastic(2 - 2 * t, amplitude, p) / 2;
-                    }
-                case Ease.InBounce: return 1 - OutBounce(1 - t);
-                case Ease.OutBounce: return OutBounce(t);
                 case Ease.InOutBounce: return t < 0.5f ? (1 - OutBounce(1 - 2 * t)) / 2 : (1 + OutBounce(2 * t - 1)) / 2;
-                default: return 1 - (1 - t) * (1 - t); // OutQuad, Unset
+                default: return 1 - (1 - t) * (1 - t); // Unset (OutQuad)
             }
         }
 

@@ -22,18 +22,11 @@ namespace DG.Tweening
 
         public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween { if (t != null) t.onComplete = action; return t; }
 
-        public static Sequence Append(this Sequence s, Tween t) => s.Add(s.End, t, null, true);
-
-        /// <summary>Starts with the tween added last by Append, Join or Insert.</summary>
-        public static Sequence Join(this Sequence s, Tween t) => s.Add(s.LastStart, t, null, true);
-
-        public static Sequence Insert(this Sequence s, float atPosition, Tween t) => s.Add(atPosition, t, null, true);
+        public static Sequence Append(this Sequence s, Tween t) => s.Add(s.End, t, null);
 
         public static Sequence AppendInterval(this Sequence s, float interval) => s.Grow(interval);
 
-        public static Sequence AppendCallback(this Sequence s, TweenCallback callback) => s.Add(s.End, null, callback, false);
-
-        public static Sequence InsertCallback(this Sequence s, float atPosition, TweenCallback callback) => s.Add(atPosition, null, callback, false);
+        public static Sequence AppendCallback(this Sequence s, TweenCallback callback) => s.Add(s.End, null, callback);
     }
 
     public static class TweenExtensions
@@ -47,19 +40,13 @@ namespace DG.Tweening
 
         public static bool IsActive(this Tween t) => t != null && !t.killed;
 
-        public static bool IsPlaying(this Tween t) => t != null && !t.killed && !t.complete && t.playing;
-
         public static bool IsComplete(this Tween t) => t != null && t.complete;
-
-        public static float Duration(this Tween t, bool includeLoops = true) => t == null ? 0 : (float)(includeLoops ? t.FullDuration : t.duration);
     }
 
     public static class ShortcutExtensions
     {
         /// <summary>Pauses the tweens whose target is the component, its transform or its GameObject.</summary>
         public static int DOPause(this Component c) => DOTween.Each(t => IsOf(t, c), t => t.playing = false);
-
-        public static int DOPlay(this Component c) => DOTween.Each(t => IsOf(t, c), t => t.playing = true);
 
         static bool IsOf(Tween t, Component c)
             => t.target != null && (ReferenceEquals(t.target, c) || ReferenceEquals(t.target, c.transform) || ReferenceEquals(t.target, c.gameObject));

@@ -9,13 +9,13 @@ namespace DG.Tweening
         sealed class Item { public double at; public Tween tween; public TweenCallback callback; public bool done; }
 
         readonly List<Item> items = new List<Item>(); // kept sorted by start time, insertion order for ties
-        double length, lastStart;
+        double length;
 
         internal Sequence() { ease = Ease.Linear; }
 
         internal override double duration => length;
 
-        internal Sequence Add(double at, Tween tween, TweenCallback callback, bool setLast)
+        internal Sequence Add(double at, Tween tween, TweenCallback callback)
         {
             if (tween == null && callback == null) return this;
             if (tween != null)
@@ -28,7 +28,6 @@ namespace DG.Tweening
             int i = items.Count;
             while (i > 0 && items[i - 1].at > item.at) i--;
             items.Insert(i, item);
-            if (setLast) lastStart = item.at;
             length = Math.Max(length, item.at + (tween != null ? tween.FullDuration : 0));
             return this;
         }
@@ -36,7 +35,6 @@ namespace DG.Tweening
         internal Sequence Grow(double interval) { length += Math.Max(0, interval); return this; }
 
         internal double End => length;
-        internal double LastStart => lastStart;
 
         internal override void Goto(double time)
         {

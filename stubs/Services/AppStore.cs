@@ -8,8 +8,6 @@ namespace Services
     {
         static readonly List<string> owned = new List<string>();
 
-        public static IReadOnlyCollection<string> Owned => owned.AsReadOnly();
-
         /// <summary>For tests: marks a product as bought.</summary>
         public static void AddOwned(string productId) { if (!owned.Contains(productId)) owned.Add(productId); }
 

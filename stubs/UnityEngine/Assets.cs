@@ -30,35 +30,24 @@ namespace UnityEngine
         public Color GetColor(string name) => properties.TryGetValue(name, out var v) ? (Color)v : name == "_Color" ? Color.white : Color.clear;
         public void SetTexture(string name, Texture value) => properties[name] = value;
         public Texture GetTexture(string name) => properties.TryGetValue(name, out var v) ? (Texture)v : null;
-        public bool HasProperty(string name) => true;
     }
 
     [Serializable]
     public struct GradientColorKey
     {
-        public Color color;
-        public float time;
-        public GradientColorKey(Color color, float time) { this.color = color; this.time = time; }
+        public GradientColorKey(Color color, float time) { }
     }
 
     [Serializable]
     public struct GradientAlphaKey
     {
-        public float alpha, time;
-        public GradientAlphaKey(float alpha, float time) { this.alpha = alpha; this.time = time; }
+        public GradientAlphaKey(float alpha, float time) { }
     }
 
     [Serializable]
     public class Gradient
     {
-        public GradientColorKey[] colorKeys = new GradientColorKey[0];
-        public GradientAlphaKey[] alphaKeys = new GradientAlphaKey[0];
-
-        public void SetKeys(GradientColorKey[] colorKeys, GradientAlphaKey[] alphaKeys)
-        {
-            this.colorKeys = colorKeys;
-            this.alphaKeys = alphaKeys;
-        }
+        public void SetKeys(GradientColorKey[] colorKeys, GradientAlphaKey[] alphaKeys) { }
     }
 
     public class Texture : Object
@@ -78,10 +67,7 @@ namespace UnityEngine
 
     public class Sprite : Object
     {
-        public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
-
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit) => new Sprite { texture = texture, rect = rect, name = texture?.name };
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit) => new Sprite { name = texture?.name };
     }
 
     public class AudioClip : Object
@@ -115,7 +101,6 @@ namespace UnityEngine
     /// <summary>Loads files under the output's Resources folder; the path has no extension.</summary>
     public static class Resources
     {
-        public static Object Load(string path) => Load(path, typeof(Object));
         public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
 
         public static Object Load(string path, Type type)
@@ -145,7 +130,7 @@ namespace UnityEngine
     /// Reads at once: file://PATH, jar:file://A!/B (the file A/B), http(s)://host/path from the folder WWW_ROOT
     /// (env; default the output's www folder) / host / path.
     /// </summary>
-    public class WWW : IDisposable
+    public class WWW
     {
         readonly string path;
 
@@ -174,14 +159,10 @@ namespace UnityEngine
             }
         }
 
-        public bool isDone => true;
         public string error { get; }
         public byte[] bytes { get; }
-        public string text => Encoding.UTF8.GetString(bytes);
 
         public AudioClip GetAudioClip() => AudioClip.FromBytes(Path.GetFileNameWithoutExtension(path ?? ""), bytes);
-
-        public void Dispose() { }
     }
 
     /// <summary>JSON of public fields only (properties are ignored); missing fields keep their defaults.</summary>
@@ -197,6 +178,5 @@ namespace UnityEngine
         static readonly JsonSerializerSettings settings = new JsonSerializerSettings { ContractResolver = new FieldsOnly() };
 
         public static T FromJson<T>(string json) => JsonConvert.DeserializeObject<T>(json, settings);
-        public static string ToJson(object obj) => JsonConvert.SerializeObject(obj, settings);
     }
 }

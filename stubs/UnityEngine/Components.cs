@@ -32,11 +32,9 @@ namespace UnityEngine
         public Collision(GameObject other) => gameObject = other;
 
         public GameObject gameObject { get; }
-        public Collider collider => gameObject.GetComponent<Collider>();
-        public Transform transform => gameObject.transform;
     }
 
-    /// <summary>A playing system that does not loop stops after main.duration and sends OnParticleSystemStopped to its object.</summary>
+    /// <summary>A playing system that does not loop stops after its duration and sends OnParticleSystemStopped to its object.</summary>
     public class ParticleSystem : Component
     {
         [SerializeField] MinMaxGradient startColor = new MinMaxGradient(Color.white);
@@ -78,8 +76,7 @@ namespace UnityEngine
 
             public MinMaxGradient startColor { get => system.startColor; set => system.startColor = value; }
             public MinMaxCurve gravityModifier { get => system.gravityModifier; set => system.gravityModifier = value; }
-            public float duration { get => system.duration; set => system.duration = value; }
-            public bool loop { get => system.loop; set => system.loop = value; }
+            public bool loop { set => system.loop = value; }
         }
 
         [Serializable]
@@ -99,7 +96,6 @@ namespace UnityEngine
             public Color color, colorMin, colorMax;
 
             public MinMaxGradient(Color color) { this.color = colorMin = colorMax = color; }
-            public MinMaxGradient(Color min, Color max) { color = default; colorMin = min; colorMax = max; }
 
             public static implicit operator MinMaxGradient(Color color) => new MinMaxGradient(color);
         }
@@ -140,10 +136,7 @@ namespace UnityEngine
         public void Clear() { }
     }
 
-    public class MeshFilter : Component
-    {
-        public object mesh;
-    }
+    public class MeshFilter : Component { }
 
     public class Camera : Behaviour { }
 
@@ -154,15 +147,12 @@ namespace UnityEngine
         public AudioClip clip;
         public float volume = 1;
         public bool loop;
-        bool paused;
 
         public bool isPlaying { get; private set; }
         public float time { get; set; }
 
-        public void Play() { isPlaying = clip != null; paused = false; time = 0; }
-        public void Pause() { paused = isPlaying; isPlaying = false; }
-        public void UnPause() { isPlaying |= paused; paused = false; }
-        public void Stop() { isPlaying = paused = false; time = 0; }
+        public void Play() { isPlaying = clip != null; time = 0; }
+        public void Stop() { isPlaying = false; time = 0; }
 
         internal void Tick(float dt)
         {
@@ -177,5 +167,5 @@ namespace UnityEngine
 
 namespace UnityEngine.Rendering
 {
-    public enum ShadowCastingMode { Off, On, TwoSided, ShadowsOnly }
+    public enum ShadowCastingMode { Off, On }
 }

@@ -16,7 +16,6 @@ namespace UnityEngine
         {
             Time.frameCount++;
             Time.deltaTime = deltaTime;
-            Time.now += deltaTime;
             var scene = objects.ToArray();
             foreach (var go in scene) if (go.activeInHierarchy) Wake(go);
             foreach (var mb in Live<MonoBehaviour>(scene, true))
@@ -24,7 +23,7 @@ namespace UnityEngine
             foreach (var mb in Live<MonoBehaviour>(scene, true)) if (mb.started) Send(mb, "Update");
             foreach (var mb in Live<MonoBehaviour>(scene, false))
                 foreach (var c in mb.coroutines.ToArray())
-                    if (c.frame < Time.frameCount && Time.now >= c.wakeAt && mb.coroutines.Contains(c) && mb.gameObject.activeInHierarchy) Step(mb, c);
+                    if (c.frame < Time.frameCount && mb.coroutines.Contains(c) && mb.gameObject.activeInHierarchy) Step(mb, c);
             foreach (var rb in Live<Rigidbody>(scene, false)) rb.Integrate(deltaTime);
             foreach (var ps in Live<ParticleSystem>(scene, false)) ps.Tick(deltaTime);
             foreach (var a in Live<AudioSource>(scene, true)) a.Tick(deltaTime);
@@ -39,7 +38,6 @@ namespace UnityEngine
             objects.Clear();
             Time.frameCount = 0;
             Time.deltaTime = 0;
-            Time.now = 0;
             Physics.gravity = Physics.defaultGravity;
             Input.Reset();
         }
@@ -81,25 +79,6 @@ namespace UnityEngine
             Send(mb, on ? "OnEnable" : "OnDisable");
         }
 
-        internal static void Destroy(GameObject go)
-        {
-            if (go.destroyed) return;
-            go.transform.Attach(null);
-            Mark(go);
-        }
-
-        static void Mark(GameObject go)
-        {
-            foreach (var c in go.components.ToArray())
-            {
-                c.destroyed = true;
-                if (c is MonoBehaviour mb) { mb.StopAllCoroutines(); Refresh(mb); }
-            }
-            go.destroyed = true;
-            objects.Remove(go);
-            foreach (var child in go.transform.children.ToArray()) Mark(child.gameObject);
-        }
-
         // Calls the method of that name (any visibility, most-derived declaration) with no argument or the value.
         internal static void Send(Component target, string name, object value = null)
         {
@@ -124,16 +103,13 @@ namespace UnityEngine
             bool more;
             try { more = c.routine.MoveNext(); }
             catch (Exception e) { Debug.LogException(e, mb); more = false; }
-            if (!more) { mb.coroutines.Remove(c); return; }
-            c.wakeAt = c.routine.Current is WaitForSeconds w ? Time.now + w.seconds : 0;
+            if (!more) mb.coroutines.Remove(c);
         }
     }
 
     public static class Time
     {
-        internal static double now;
         public static float deltaTime { get; internal set; }
-        public static float time => (float)now;
         public static int frameCount { get; internal set; }
     }
 
@@ -146,29 +122,20 @@ namespace UnityEngine
     public static class Input
     {
         static bool held;
-        static int downFrame = -1, upFrame = -1;
 
         public static Vector3 mousePosition { get; private set; }
         public static bool GetMouseButton(int button) => button == 0 && held;
-        public static bool GetMouseButtonDown(int button) => button == 0 && downFrame == Time.frameCount;
-        public static bool GetMouseButtonUp(int button) => button == 0 && upFrame == Time.frameCount;
 
-        /// <summary>HOST: the pointer's state for the next frame; Down / Up hold only during the frame after a change.</summary>
+        /// <summary>HOST: the pointer's state for the next frame.</summary>
         public static void SetMouse(bool down, Vector3 position)
         {
             mousePosition = position;
-            if (down != held)
-            {
-                if (down) downFrame = Time.frameCount + 1;
-                else upFrame = Time.frameCount + 1;
-            }
             held = down;
         }
 
         internal static void Reset()
         {
             held = false;
-            downFrame = upFrame = -1;
             mousePosition = Vector3.zero;
         }
     }

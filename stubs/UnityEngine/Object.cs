@@ -23,18 +23,6 @@ namespace UnityEngine
             return (Object)original.MemberwiseClone();
         }
 
-        public static void Destroy(Object o)
-        {
-            if (o is GameObject go) Engine.Destroy(go);
-            else if (o is Component c && !(c is Transform))
-            {
-                c.destroyed = true;
-                if (c is MonoBehaviour mb) Engine.Refresh(mb);
-                c.gameObject.components.Remove(c);
-            }
-            else if (o != null) o.destroyed = true;
-        }
-
         public override string ToString() => name + " (" + GetType().Name + ")";
     }
 
@@ -45,10 +33,7 @@ namespace UnityEngine
 
         public Transform transform { get; }
         public string tag { get; set; } = "Untagged";
-        public bool activeSelf => active;
         public bool activeInHierarchy => active && !destroyed && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
-
-        public GameObject() : this("New Game Object") { }
 
         public GameObject(string name)
         {
@@ -112,14 +97,13 @@ namespace UnityEngine
     {
         public GameObject gameObject { get; internal set; }
         public Transform transform => gameObject.transform;
-        public string tag { get => gameObject.tag; set => gameObject.tag = value; }
+        public string tag { set => gameObject.tag = value; }
         public override string name { get => gameObject.name; set => gameObject.name = value; }
 
         public T GetComponent<T>() => gameObject.GetComponent<T>();
         public Component GetComponent(Type type) => gameObject.GetComponent(type);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => gameObject.GetComponentsInChildren<T>(includeInactive);
         public bool CompareTag(string t) => gameObject.CompareTag(t);
-        public void SendMessage(string methodName, object value = null) => gameObject.SendMessage(methodName, value);
     }
 
     public class Behaviour : Component
@@ -160,13 +144,6 @@ namespace UnityEngine
     {
         internal IEnumerator routine;
         internal int frame;
-        internal double wakeAt;
-    }
-
-    public sealed class WaitForSeconds
-    {
-        internal readonly float seconds;
-        public WaitForSeconds(float seconds) => this.seconds = seconds;
     }
 
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }

@@ -109,14 +109,13 @@ namespace QuaroRio.Platform
 
     public static class Internet
     {
-        public enum Type { NONE, MOBILE, WIFI }
+        public enum Type { NONE, WIFI }
 
         public static Type Status()
         {
             switch (UnityEngine.Application.internetReachability)
             {
                 case NetworkReachability.NotReachable: return Type.NONE;
-                case NetworkReachability.ReachableViaCarrierDataNetwork: return Type.MOBILE;
                 default: return Type.WIFI;
             }
         }
