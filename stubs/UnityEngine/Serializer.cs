@@ -61,7 +61,8 @@ namespace UnityEngine
             var root = Build(original, map, pairs);
             root.name = original.name + "(Clone)";
             foreach (var (from, to) in pairs) CopyFields(from, to, map, 0);
-            root.transform.Attach(original.transform.parent);
+            root.transform.position = original.transform.position;
+            root.transform.rotation = original.transform.rotation;
             if (root.activeInHierarchy) Engine.Activate(root);
             return wanted == null ? root : (Object)map[wanted];
         }
