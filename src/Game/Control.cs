@@ -15,9 +15,11 @@ namespace QuaroRio.Application
 		bool drag;
 		float last;
 
+		/// <summary>A new run starts with the tower at turn 0, as at the first start.</summary>
 		public virtual void OnGame()
 		{
 			drag = false;
+			controller.environment.parent.SetRotationY(0);
 		}
 
 		public virtual void OnFinish()

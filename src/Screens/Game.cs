@@ -33,6 +33,16 @@ namespace QuaroRio.Application.Screens
         public Text levelNext;
         public SkinElement skinElement;
 
+        /// <summary>No fade-in: calls back as soon as it is shown, so the ball is put back before the tower is built around it.</summary>
+        public override void Show(System.Action action = null)
+        {
+            StopTweens();
+            hiding = false;
+            SetFade(1);
+            Create(true);
+            action?.Invoke();
+        }
+
         protected override void OnCreate()
         {
             base.OnCreate();
@@ -42,7 +52,6 @@ namespace QuaroRio.Application.Screens
         public void OnPause(bool popup)
         {
             Pause();
-            if (popup) controller.popups.pause.Show();
         }
 
         public void OnResume()
