@@ -34,15 +34,14 @@ namespace QuaroRio.Application.Entities {
                 // factor is 0.07, so 140 × 0.07 = 9.8 and the fall speed comes out the same.
                 float value = -9.8f / Physics.gravity.y;
                 var particleSystems = GetComponentsInChildren<ParticleSystem>();
-                // Starting at 1 matches the stored slots; when the root also carries a particle
-                // system it comes first in the child list too, so that index lines up.
+                // The root system comes first in the child list; system i is stored at slot i + 1.
                 for (int i = 1; i < particleSystems.Length; i++) {
                     var subParticle = particleSystems[i];
                     ParticleSystem.MainModule main = subParticle.main;
                     main.gravityModifier = new ParticleSystem.MinMaxCurve() {
-                        constant = (float)particleGravityValue[i].constant * value,
-                        constantMin = (float)particleGravityValue[i].constantMin * value,
-                        constantMax = (float)particleGravityValue[i].constantMax * value,
+                        constant = (float)particleGravityValue[i + 1].constant * value,
+                        constantMin = (float)particleGravityValue[i + 1].constantMin * value,
+                        constantMax = (float)particleGravityValue[i + 1].constantMax * value,
                     };
                 }
                 var main1 = particleSystem.main;

@@ -281,12 +281,12 @@ namespace QuaroRio.Application.Generators
                 {
                     GetLevelSetting().boostCount.Add(temp[i]);
                 }
-                // Pads to midCount's length so indexing by levelIndex stays in range. The ","
-                // filler is not empty, so it parses to a boost of type 0.
+                // Pads to midCount's length with empty entries (no boost), so indexing by
+                // levelIndex stays in range.
                 if (length < GetLevelSetting().midCount.Count)
                     for (int i = 0; i < GetLevelSetting().midCount.Count - length; i++)
                     {
-                        GetLevelSetting().boostCount.Add(",");
+                        GetLevelSetting().boostCount.Add("");
                     }
             }
             // Must run after the lists are refreshed, because the stage boundaries read them.
@@ -477,8 +477,7 @@ namespace QuaroRio.Application.Generators
             plate.SetIndex(this.index);
             plate.passed = false;
 
-            // Animation chance grows with player level. Levels 25 and 50 match none of the
-            // branches, and levels 0 to 2 never animate here.
+            // Animation chance grows with player level; levels 0 to 2 never animate here.
             if (controller.counter.values.level > 2 && controller.counter.values.level < 25)
             {
                 if (Math.Probably(50))
@@ -486,14 +485,14 @@ namespace QuaroRio.Application.Generators
                     plate.StartAnimation();
                 }
             }
-            else if (controller.counter.values.level > 25 && controller.counter.values.level < 50)
+            else if (controller.counter.values.level >= 25 && controller.counter.values.level < 50)
             {
                 if (Math.Probably(70))
                 {
                     plate.StartAnimation();
                 }
             }
-            else if (controller.counter.values.level > 50)
+            else if (controller.counter.values.level >= 50)
             {
                 if (Math.Probably(90))
                 {
