@@ -70,7 +70,11 @@ namespace Example
             plate.distance = 6;
             plate.background = environment.background;
             var level = plate.settings.levelSetting;
-            foreach (var list in new[] { level.beginCount, level.easyCount, level.midCount, level.hardCount }) list.AddRange(new int[50]);
+            level.beginCount.AddRange(Enumerable.Repeat(5, 50));
+            level.easyCount.AddRange(Enumerable.Repeat(3, 50));
+            level.midCount.AddRange(new int[50]);
+            level.hardCount.AddRange(new int[50]);
+            level.boostCount.AddRange(Enumerable.Repeat("", 50));
 
             var arch = new Pools { pools = new List<Pool>() };
             for (var i = 0; i < 8; i++) arch.pools.Add(Prefab(Effect<ArchBroken>("ArchBroken" + i)));
