@@ -1,12 +1,7 @@
 namespace QuaroRio.Application.Popups
 {
-    /// <summary>The pause popup; a tap resumes the game.</summary>
+    /// <summary>The pause popup.</summary>
     public class Pause : Window
     {
-        protected override void OnPointerClick()
-        {
-            base.OnPointerClick();
-            controller.Resume();
-        }
     }
 }

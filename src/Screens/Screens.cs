@@ -28,7 +28,6 @@ namespace QuaroRio.Application.Screens
 
     public class Rent : Popups.Window
     {
-        protected override Controller.State Own => Controller.State.RENT;
     }
 
     public class Wheel : Popups.Window

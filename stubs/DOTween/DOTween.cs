@@ -30,7 +30,7 @@ namespace DG.Tweening
         public static int Play(object targetOrId) => Each(t => Matches(t, targetOrId), t => t.playing = true);
 
         /// <summary>Advances every playing tween; the engine stand-in calls it once a frame.</summary>
-        public static void ManualUpdate(float deltaTime, float unscaledDeltaTime)
+        public static void ManualUpdate(float deltaTime)
         {
             foreach (var t in tweens.ToArray())
             {

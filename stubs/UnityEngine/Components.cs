@@ -84,10 +84,7 @@ namespace UnityEngine
         {
             public float constant, constantMin, constantMax;
 
-            public MinMaxCurve(float constant) { this.constant = constantMin = constantMax = constant; }
             public MinMaxCurve(float min, float max) { constant = 0; constantMin = min; constantMax = max; }
-
-            public static implicit operator MinMaxCurve(float constant) => new MinMaxCurve(constant);
         }
 
         [Serializable]

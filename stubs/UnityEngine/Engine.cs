@@ -27,7 +27,7 @@ namespace UnityEngine
             foreach (var rb in Live<Rigidbody>(scene, false)) rb.Integrate(deltaTime);
             foreach (var ps in Live<ParticleSystem>(scene, false)) ps.Tick(deltaTime);
             foreach (var a in Live<AudioSource>(scene, true)) a.Tick(deltaTime);
-            DG.Tweening.DOTween.ManualUpdate(deltaTime, deltaTime);
+            DG.Tweening.DOTween.ManualUpdate(deltaTime);
             foreach (var mb in Live<MonoBehaviour>(scene, true)) if (mb.started) Send(mb, "LateUpdate");
         }
 
@@ -51,32 +51,20 @@ namespace UnityEngine
                             yield return t;
         }
 
-        // Sends Awake to behaviours that have not had it and OnEnable / OnDisable where the state changed, on the whole subtree.
+        // Sends Awake to behaviours that have not had it, on the whole subtree; stops the coroutines of those turned off.
         internal static void Activate(GameObject go)
         {
             if (go.activeInHierarchy) Wake(go);
             else
                 foreach (var c in go.components.ToArray())
-                    if (c is MonoBehaviour mb) { mb.StopAllCoroutines(); Refresh(mb); }
+                    if (c is MonoBehaviour mb) mb.StopAllCoroutines();
             foreach (var child in go.transform.children.ToArray()) Activate(child.gameObject);
         }
 
         internal static void Wake(GameObject go)
         {
             foreach (var c in go.components.ToArray())
-                if (c is MonoBehaviour mb && !mb.destroyed)
-                {
-                    if (!mb.awoken) { mb.awoken = true; Send(mb, "Awake"); }
-                    Refresh(mb);
-                }
-        }
-
-        internal static void Refresh(MonoBehaviour mb)
-        {
-            var on = mb.awoken && mb.isActiveAndEnabled;
-            if (on == mb.onEnabled) return;
-            mb.onEnabled = on;
-            Send(mb, on ? "OnEnable" : "OnDisable");
+                if (c is MonoBehaviour mb && !mb.destroyed && !mb.awoken) { mb.awoken = true; Send(mb, "Awake"); }
         }
 
         // Calls the method of that name (any visibility, most-derived declaration) with no argument or the value.

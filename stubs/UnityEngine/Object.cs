@@ -19,8 +19,7 @@ namespace UnityEngine
         public static Object Instantiate(Object original)
         {
             if (original is GameObject go) return Serializer.CloneTree(go, null);
-            if (original is Component c) return Serializer.CloneTree(c.gameObject, c);
-            return (Object)original.MemberwiseClone();
+            return Serializer.CloneTree(((Component)original).gameObject, (Component)original);
         }
 
         public override string ToString() => name + " (" + GetType().Name + ")";
@@ -97,7 +96,6 @@ namespace UnityEngine
     {
         public GameObject gameObject { get; internal set; }
         public Transform transform => gameObject.transform;
-        public string tag { set => gameObject.tag = value; }
         public override string name { get => gameObject.name; set => gameObject.name = value; }
 
         public T GetComponent<T>() => gameObject.GetComponent<T>();
@@ -110,18 +108,14 @@ namespace UnityEngine
     {
         [SerializeField] bool isEnabled = true;
 
-        public bool enabled
-        {
-            get => isEnabled;
-            set { isEnabled = value; if (this is MonoBehaviour mb) Engine.Refresh(mb); }
-        }
+        public bool enabled { get => isEnabled; set => isEnabled = value; }
 
         public bool isActiveAndEnabled => isEnabled && !destroyed && gameObject.activeInHierarchy;
     }
 
     public class MonoBehaviour : Behaviour
     {
-        internal bool awoken, started, onEnabled;
+        internal bool awoken, started;
         internal readonly List<Coroutine> coroutines = new List<Coroutine>();
 
         public Coroutine StartCoroutine(IEnumerator routine)
