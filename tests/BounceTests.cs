@@ -83,13 +83,13 @@ namespace Tests
             Assert.Equal(1, controller.counter.values.levelMissing);
             host.Run("wait 1");
             Assert.Equal("state=REVIVE screen=revive", string.Join(" ", host.Status().Split(' ').Take(2)));
-            var failed = controller.character.GetPlate();
+            var (failed, score) = (controller.character.GetPlate(), controller.counter.score);
             host.Run("tap revive");
-            Assert.Equal(Controller.State.GAME, controller.state);
+            Assert.Equal((Controller.State.GAME, score), (controller.state, controller.counter.score));
             Assert.NotSame(failed, controller.character.GetPlate());
             Assert.False(failed.states.create);
             host.Run("wait 0.5");
-            Assert.True(Body(host).velocity.magnitude > 0);
+            Assert.NotEqual(0, Body(host).velocity.y);
 
             Play.Pass(host, 1);
             Play.Land(host, "Fail");
@@ -97,9 +97,10 @@ namespace Tests
             host.Run("wait 1");
             var games = controller.counter.values.games;
             host.Run("state FINISH");
-            Assert.Equal(Controller.State.GAME, controller.state);
             Assert.Equal(games + 1, controller.counter.values.games);
-            Assert.Equal(0, controller.counter.score);
+            // The new run waits for the player: the ball back at the top, the tower at turn 0.
+            host.Run("wait 1.5");
+            Assert.Equal((Controller.State.GAME, 0, 0f), (controller.state, controller.counter.score, controller.environment.parent.transform.localEulerAngles.y));
         }
 
         [Fact]

@@ -1,6 +1,7 @@
 using System.Linq;
 using QuaroRio;
 using Xunit;
+using Controller = QuaroRio.Application.Controller;
 
 namespace Tests
 {
@@ -60,23 +61,16 @@ namespace Tests
         [Fact]
         public void RestoredNoAdsTurnsAdsOffAndDropsTheButton()
         {
-            var host = Play.Start();
-            Services.AppStore.AddOwned("noads");
-            host.Run("wait 2");
-            Assert.True(QuaroRio.Platform.Ad.IsDisabled());
-            host.Run("state MORE");
-            host.Run("wait 0.5");
-            Assert.False(host.scene.controller.screens.more.noAds.states.create);
-        }
-
-        [Fact]
-        public void AdsStayOnWithoutAPurchase()
-        {
-            var host = Play.Game();
-            host.Run("state MORE");
-            host.Run("wait 0.5");
-            Assert.False(QuaroRio.Platform.Ad.IsDisabled());
-            Assert.True(host.scene.controller.screens.more.noAds.states.create);
+            foreach (var owned in new[] { false, true })
+            {
+                var host = Play.Start();
+                if (owned) Services.AppStore.AddOwned("noads");
+                host.Run("wait 2");
+                Assert.Equal((Controller.State.GAME, owned), (host.scene.controller.state, QuaroRio.Platform.Ad.IsDisabled()));
+                host.Run("state MORE");
+                host.Run("wait 0.5");
+                Assert.Equal(!owned, host.scene.controller.screens.more.noAds.states.create);
+            }
         }
     }
 }

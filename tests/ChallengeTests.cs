@@ -19,12 +19,7 @@ namespace Tests
             Assert.Equal(Enumerable.Range(0, 150).Select(i => Repeat(i / 3)), levels.Select(l => l.levelSegments.Count));
             Assert.All(levels.SelectMany(l => l.levelSegments), s =>
                 Assert.Equal(s.beginCount + s.easyCount + s.midCount + s.hardCount + s.superHardCount, s.totalCount));
-        }
-
-        [Fact]
-        public void SegmentTwoIsTheHardVariantOfEachSession()
-        {
-            var levels = Levels();
+            // Segment two is the hard variant of each session.
             for (var session = 0; session < 50; session++)
             {
                 var easier = levels.Skip(session * 3).Take(2).SelectMany(l => l.levelSegments).ToList();
@@ -34,12 +29,7 @@ namespace Tests
                 // Hard plates come only in segment 2, except for session 0's single one.
                 Assert.All(easier, s => Assert.Equal(session == 0 ? 1 : 0, s.hardCount));
             }
-        }
-
-        [Fact]
-        public void LaterSessionsDrawFromRangesThatGrowWithTheSegmentCount()
-        {
-            var levels = Levels();
+            // Later sessions draw from ranges that grow with the segment count.
             for (var session = 3; session < 50; session++)
             {
                 var r = Repeat(session);

@@ -37,21 +37,44 @@ namespace Tests
             var pools = host.scene.controller.elements.skinPool[0].archBrokenPool.pools;
             foreach (var pool in pools)
             {
-                var main = pool.prefab.GetComponent<ParticleSystem>().main;
-                main.gravityModifier = 2;
-                pool.prefab.tag = "Fail";
+                foreach (var (system, gravity) in new[] { (pool.prefab.GetComponent<ParticleSystem>(), 2), (host.scene.Add<ParticleSystem>(pool.prefab.transform, "Piece"), 5), (host.scene.Add<ParticleSystem>(pool.prefab.transform, "Piece"), 7) })
+                {
+                    var main = system.main;
+                    main.gravityModifier = new ParticleSystem.MinMaxCurve { constant = gravity };
+                }
+                pool.prefab.gameObject.tag = "Fail";
             }
             host.Run("wait 2");
             Play.Pass(host, 1);
             var pieces = pools.Where(p => p.instances != null).Select(p => (ArchBroken)p.instances[0]).ToList();
             var collision = host.scene.controller.environment.GetScheme().collision;
-            Assert.All(pieces, piece => Assert.Equal((true, 2 * 9.8f / 140, collision),
-                (piece.states.create, piece.GetComponent<ParticleSystem>().main.gravityModifier.constant, piece.material.GetColor("_EmissionColor"))));
+            // Each system's fall is its own gravity times 9.8 / 140.
+            Assert.All(pieces, piece => Assert.Equal((true, collision), (piece.states.create, piece.material.GetColor("_EmissionColor"))));
+            Assert.All(pieces, piece => Assert.Equal(new[] { 0.14f, 0.35f, 0.49f },
+                piece.GetComponentsInChildren<ParticleSystem>().Select(p => (float)System.Math.Round(p.main.gravityModifier.constant, 5))));
             Assert.True(Play.Until(host, () => pieces.All(p => !p.states.create), 1.1f));
             // With all back, the next break takes the first ones again.
             Assert.True(Play.Until(host, () => pools.All(p => p.instances == null || p.instances.All(n => !n.states.create))));
             Play.Pass(host, 1);
             Assert.Contains(pieces, p => p.states.create);
+        }
+
+        [Fact]
+        public void BurstAndDropsGoBackToTheirPoolsAndAreUsedAgain()
+        {
+            var host = Play.Game();
+            for (var i = 0; i < 6; i++)
+            {
+                host.Run("drag 45");
+                host.Run("wait 1");
+            }
+            var skin = host.scene.controller.elements.skinPool[host.scene.controller.environment.GetSkinIndex()];
+            foreach (var pool in new[] { skin.characterDecoration2, skin.characterDecoration3 })
+                Assert.True(Play.Until(host, () => pool.instances.Any(n => !n.states.create), 1.1f));
+            // Two more landings, each with a burst, take copies already made.
+            var made = skin.characterDecoration2.instances.Count;
+            host.Run("wait 2");
+            Assert.Equal(made, skin.characterDecoration2.instances.Count);
         }
 
         [Fact]
@@ -80,7 +103,7 @@ namespace Tests
             var plate = host.scene.Add<PlateDecoration>(host.scene.root.transform, "PlateDecoration");
             var normal = host.scene.Add<Arch>(plate.transform, "Arch0");
             var danger = host.scene.Add<Arch>(plate.transform, "Arch1");
-            danger.tag = "Fail";
+            danger.gameObject.tag = "Fail";
             plate.Create(true);
             normal.DisableColliders();
             normal.Destroy(true);

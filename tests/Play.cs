@@ -72,7 +72,7 @@ namespace Tests
                 var segment = (int)(angle / 45);
                 var arch = plate.archList.FirstOrDefault(a => (int)Mathf.Round(a.transform.localEulerAngles.y) == segment * 45);
                 return Mathf.Abs(angle - segment * 45 - 22.5f) < 12 && (tags[i] == null ? arch == null : arch != null && arch.CompareTag(tags[i]));
-            }).All(fits => fits)).OrderBy(Mathf.Abs).ToArray();
+            }).All(fits => fits)).OrderBy(turn => System.Math.Abs(turn)).ToArray();
             // Control turns the tower half a degree for each pixel dragged.
             if (turns.Length > 0) host.Run("drag " + turns[0] * 2);
             return turns.Length > 0;
@@ -102,6 +102,8 @@ namespace Tests
             var controller = host.scene.controller;
             Assert.True(Until(host, () => controller.character.GetComponent<Rigidbody>().velocity.y > 0
                 || controller.state != QuaroRio.Application.Controller.State.GAME));
+            // A frame up from the bounce, the ball is above the plate it bounced on.
+            host.Frame();
             if (controller.state == QuaroRio.Application.Controller.State.GAME) Assert.True(Align(host, tag));
         }
 

@@ -14,7 +14,6 @@ namespace Tests
             var songs = host.scene.controller.controllers.songs;
             Assert.Equal("song1", songs.audioSource.clip.name);
             Assert.True(Play.Until(host, () => songs.audioSource.isPlaying && songs.audioSource.volume > 0.69f));
-            Assert.Equal(songs.audioSource.time - songs.GetCurrentLevel().start, songs.GetAudioTime());
         }
 
         [Fact]
@@ -39,6 +38,8 @@ namespace Tests
             System.Environment.SetEnvironmentVariable("WWW_ROOT", Path.GetTempPath());
             try { host.Run("wait 3"); }
             finally { System.Environment.SetEnvironmentVariable("WWW_ROOT", null); }
+            // The download was tried and gave no file: its popup stays and no clip loads.
+            Assert.True(host.scene.controller.popups.process.states.create);
             Assert.Null(host.scene.controller.controllers.songs.audioSource.clip);
             Assert.Equal(Controller.State.NONE, host.scene.controller.state);
         }

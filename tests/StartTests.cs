@@ -31,7 +31,7 @@ namespace Tests
             var host = Play.Start();
             Storage.SetBool("tutorial", true);
             host.Run("wait 2");
-            Assert.False(host.scene.controller.counter.tutorialStart);
+            Assert.Equal((Controller.State.GAME, false), (host.scene.controller.state, host.scene.controller.counter.tutorialStart));
         }
 
         [Fact]

@@ -20,7 +20,7 @@ namespace Tests
             Assert.Equal(-2, plates[0].transform.position.y, 3);
             Assert.Equal(new[] { 6f, 6f, 6f }, plates.Zip(plates.Skip(1), (a, b) => a.transform.position.y - b.transform.position.y));
             Assert.Equal(new[] { 0, 1, 2, 3 }, plates.Select(p => p.index));
-            Assert.Equal(4, plates.Select(p => Mathf.Round(p.transform.eulerAngles.y)).Distinct().Count());
+            Assert.Equal(4, plates.Select(p => Mathf.Round(p.transform.localEulerAngles.y)).Distinct().Count());
             Assert.True(plates[3].CompareTag("Finish"));
             Assert.Equal(3, host.scene.controller.generator.components.plate.numberPlate);
         }
@@ -41,10 +41,29 @@ namespace Tests
         }
 
         [Fact]
-        public void MalformedLevelMapKeepsTheSceneCounts()
+        public void MalformedLevelMapPlaysOnTheSceneCounts()
         {
-            var host = Play.Game("level_map", "5,5|3");
-            Assert.Equal(0, host.scene.controller.generator.components.plate.numberPlate);
+            var host = Play.Game("level_map", "5,5|3,3|0,0");
+            // The scene's 5 begin and 3 easy plates a level.
+            Assert.Equal(8, host.scene.controller.generator.components.plate.numberPlate);
+            Play.Pass(host, 1);
+            Assert.Equal(1, host.scene.controller.counter.score);
+        }
+
+        [Fact]
+        public void LevelsPastAShortBoostListBuildAndFromLevel25PlatesAnimate()
+        {
+            foreach (var level in new[] { 25, 50 })
+            {
+                var host = Play.Start("level_boost", ",,");
+                Storage.SetInt("counter.level", level);
+                host.Run("wait 2");
+                Assert.True(Plates(host).Length > 2);
+                // A new plate's first Start stops its animation; a restart builds from used ones.
+                host.Run("state FINISH");
+                host.Run("wait 1.5");
+                Assert.Contains(Plates(host), p => p.animator.enabled);
+            }
         }
 
         [Fact]
@@ -53,9 +72,9 @@ namespace Tests
             var host = Play.Game();
             var tower = host.scene.controller.environment.parent.transform;
             host.Run("drag 90");
-            Assert.Equal(45, tower.eulerAngles.y, 2);
+            Assert.Equal(45, tower.localEulerAngles.y, 2);
             host.Run("drag -30");
-            Assert.Equal(30, tower.eulerAngles.y, 2);
+            Assert.Equal(30, tower.localEulerAngles.y, 2);
         }
     }
 }
