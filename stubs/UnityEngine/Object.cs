@@ -19,7 +19,8 @@ namespace UnityEngine
         public static Object Instantiate(Object original)
         {
             if (original is GameObject go) return Serializer.CloneTree(go, null);
-            return Serializer.CloneTree(((Component)original).gameObject, (Component)original);
+            var c = (Component)original;
+            return Serializer.CloneTree(c.gameObject, c);
         }
 
         public override string ToString() => name + " (" + GetType().Name + ")";
