@@ -75,12 +75,14 @@ namespace Tests
         [Fact]
         public void FailArchLosesThenReviveGoesOnAndSkipRestarts()
         {
-            var host = Play.Game("level_map", "0|6|0|0");
+            // A short level: its finish plate is built before the loss.
+            var host = Play.Game("level_map", "0|4|0|0");
             var controller = host.scene.controller;
             Play.Pass(host, 1);
             Play.Land(host, "Fail");
             Assert.True(Play.Until(host, () => controller.state == Controller.State.LOSE));
             Assert.Equal(1, controller.counter.values.levelMissing);
+            Assert.Equal(0, controller.generator.components.plate.index);
             host.Run("wait 1");
             Assert.Equal("state=REVIVE screen=revive", string.Join(" ", host.Status().Split(' ').Take(2)));
             var (failed, score) = (controller.character.GetPlate(), controller.counter.score);
@@ -88,8 +90,11 @@ namespace Tests
             Assert.Equal((Controller.State.GAME, score), (controller.state, controller.counter.score));
             Assert.NotSame(failed, controller.character.GetPlate());
             Assert.False(failed.states.create);
-            host.Run("wait 0.5");
-            Assert.NotEqual(0, Body(host).velocity.y);
+            // The ball comes down on the plate put in place of the lost one and bounces from it.
+            var replaced = controller.character.GetPlate();
+            Assert.True(Play.Until(host, () => Body(host).velocity.y < 0));
+            Assert.True(Play.Until(host, () => Body(host).velocity.y > 0));
+            Assert.Same(replaced, controller.character.GetPlate());
 
             Play.Pass(host, 1);
             Play.Land(host, "Fail");

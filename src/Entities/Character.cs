@@ -361,7 +361,8 @@ namespace QuaroRio.Application.Entities {
         }
 
         public virtual void OnGame() {
-            Create(true);
+            // Back from REVIVE the ball stays where OnContinual put it; any other run starts it over.
+            if (controller.p != Controller.State.REVIVE) Create(true);
             UpdateTexture();
 
             if (!controller.counter.nextLevel) {
