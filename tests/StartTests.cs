@@ -14,6 +14,9 @@ namespace Tests
             var controller = host.scene.controller;
             host.Run("wait 0.4");
             Assert.Equal(Controller.State.NONE, controller.state);
+            // The store turns a tab before start-up has loaded their content.
+            host.Run("state STORE");
+            Assert.Contains("screen=shop_platform", host.Run("tap store"));
             host.Run("wait 1.6");
             Assert.Equal(Controller.State.GAME, controller.state);
             Assert.Equal(new[] { 1, 2, 3, 4 }, controller.controllers.songs.levels.Select(s => s.id));

@@ -20,7 +20,7 @@ namespace QuaroRio.Application.Screens
         protected override void OnPointerClick()
         {
             base.OnPointerClick();
-            tabIndex = (tabIndex + 1) % tabs.Length;
+            tabIndex = (tabIndex + 1) % 3;
         }
     }
 }
