@@ -45,8 +45,11 @@ namespace Tests
                 pool.prefab.gameObject.tag = "Fail";
             }
             host.Run("wait 2");
+            var plate = Play.Below(host);
             Play.Pass(host, 1);
             var pieces = pools.Where(p => p.instances != null).Select(p => (ArchBroken)p.instances[0]).ToList();
+            // Each piece stands at the turn its arch stood at in the world.
+            Assert.All(pieces, piece => Assert.Contains(plate.archList, a => Mathf.Repeat(a.transform.rotation.eulerAngles.y - piece.transform.rotation.eulerAngles.y + 0.5f, 360) < 1));
             var collision = host.scene.controller.environment.GetScheme().collision;
             // Each system's fall is its own gravity times 9.8 / 140.
             Assert.All(pieces, piece => Assert.Equal((true, collision), (piece.states.create, piece.material.GetColor("_EmissionColor"))));

@@ -163,7 +163,7 @@ namespace QuaroRio.Application.Entities
 					p.brokeIndex = 0;
 
 				var effect = controller.environment.GetCurrentSkin().archBrokenPool.GetPool(p.brokeIndex).Create() as ArchBroken;
-				(effect as Node).SetRotation((p as Node).GetRotation() + (controller.environment.parent as Node).GetRotation());
+				(effect as Node).SetRotation((p as Node).GetRotation() + (this as Node).GetRotation() + (controller.environment.parent as Node).GetRotation());
 				(effect as Node).SetPositionY((this as Node).GetPositionY());
 				(effect as Node).SetParent(null, false);
 				// Copies the arch's texture so the pieces match the skin.
