@@ -20,6 +20,8 @@ namespace Example
         public readonly Scene scene = Scene.Build();
         Controller controller => scene.controller;
         float lastY;
+        // The arch the ball last landed on, while the ball is on it.
+        Arch resting;
 
         public Host()
         {
@@ -93,28 +95,50 @@ namespace Example
 
         /// <summary>
         /// The ball falling past the top of a plate touches the arch under it, if any: the one whose
-        /// 45° span holds the ball's angle about the tower, in the plate's own turn.
+        /// 45° span holds the ball's angle about the tower, in the plate's own turn. The arch is
+        /// solid: the ball stops falling and stays on its top while it is over that arch.
         /// </summary>
         void Touch()
         {
             var ball = controller.character.transform;
             var before = lastY;
             lastY = ball.position.y;
+            if (resting && Under(resting.plate) == resting && lastY <= Top(resting.plate))
+            {
+                Stop(resting.plate);
+                return;
+            }
+            resting = null;
             foreach (Transform child in controller.environment.parent.transform)
             {
                 var plate = child.GetComponent<Plate>();
-                var top = child.position.y + Contact;
-                if (!plate || !plate.isActiveAndEnabled || before <= top || lastY > top) continue;
-                var local = Quaternion.Inverse(child.rotation) * (ball.position - child.position);
-                var angle = Mathf.Atan2(local.x, local.z) * Mathf.Rad2Deg;
-                var arch = plate.archList.FirstOrDefault(a => a.isActiveAndEnabled && a.meshCollider.enabled
-                    && Mathf.Repeat(angle - a.transform.localEulerAngles.y, 360) < 45);
-                if (arch == null) continue;
-                ball.position = new Vector3(ball.position.x, top, ball.position.z);
-                lastY = top;
-                ball.gameObject.SendMessage("OnCollisionEnter", new Collision(arch.gameObject));
+                if (!plate || !plate.isActiveAndEnabled || before <= Top(plate) || lastY > Top(plate)) continue;
+                resting = Under(plate);
+                if (resting == null) continue;
+                Stop(plate);
+                ball.gameObject.SendMessage("OnCollisionEnter", new Collision(resting.gameObject));
                 return;
             }
+        }
+
+        float Top(Plate plate) => plate.transform.position.y + Contact;
+
+        Arch Under(Plate plate)
+        {
+            var local = Quaternion.Inverse(plate.transform.rotation) * (controller.character.transform.position - plate.transform.position);
+            var angle = Mathf.Atan2(local.x, local.z) * Mathf.Rad2Deg;
+            return plate.archList.FirstOrDefault(a => a.isActiveAndEnabled && a.meshCollider.enabled
+                && Mathf.Repeat(angle - a.transform.localEulerAngles.y, 360) < 45);
+        }
+
+        /// <summary>Holds the ball on the plate's top: no lower, and not falling.</summary>
+        void Stop(Plate plate)
+        {
+            var ball = controller.character.transform;
+            var body = ball.GetComponent<Rigidbody>();
+            ball.position = new Vector3(ball.position.x, Top(plate), ball.position.z);
+            body.velocity = new Vector3(body.velocity.x, Mathf.Max(body.velocity.y, 0), body.velocity.z);
+            lastY = Top(plate);
         }
     }
 }
