@@ -48,6 +48,7 @@ namespace Tests
             var counter = host.scene.controller.counter;
             Assert.True(host.scene.social.background.states.create);
             host.Run("tap Social");
+            host.Run("tap Social");
             host.Run("wait 1");
             host.Run("tap Social");
             host.Run("wait 1");

@@ -49,7 +49,8 @@ namespace QuaroRio.Application.Misc.Buttons
         protected override void OnPointerClick()
         {
             base.OnPointerClick();
-            // Only reacts while the badge exists, so the reward of 50 is granted once.
+            // Only reacts while the badge exists. A tap during the badge's exit queues the reward
+            // again, but only the first to run finds the flag unsaved, so 50 is granted once.
             if (background.states.create)
             {
                 background.Spawn
@@ -74,6 +75,7 @@ namespace QuaroRio.Application.Misc.Buttons
                     Tweener_Delay.Delay(this, 0.5),
                     Tweener_Misc.Finish(this, () =>
                     {
+                        if (Storage.GetBool(index)) return;
                         Storage.SetBool(index, true);
                         controller.popups.currency.promotion.Show(50);
                     })
