@@ -118,8 +118,8 @@ namespace QuaroRio.Application
                     controllers.challenge.buildLevelData();
                     screens.store.OnContent();
                     Platform.Ad.Fetch(Platform.Ad.Type.INTERSTITIAL);
-                    // The first switch to GAME happens only after the current song has been
-                    // fetched, so gameplay never starts without an audio clip.
+                    // The first switch to GAME happens only after the current song's load has
+                    // ended; when its download fails, gameplay starts without an audio clip.
                     controllers.songs.DownloadSong(new System.Action(() =>
                     {
                         environment.ReloadIndex();

@@ -156,8 +156,8 @@ namespace QuaroRio.Application {
                 var url = GetCurrentLevel().url;
                 controller.popups.process.Show(Popups.Process.Type.DOWNLOAD, (state, p) =>
                 {
-                    // A null path means the download produced no file. No clip is loaded and the
-                    // stored action never runs.
+                    // A null path means the download produced no file. No clip is loaded, but the
+                    // popup still hides and the stored action runs.
                     if (p != null)
                     {
                         Debug.Log("url + path" + p);
@@ -165,7 +165,7 @@ namespace QuaroRio.Application {
                     }
                     else
                     {
-
+                        OnLoadSongFinish();
                     }
 
                 }, GetCurrentLevel().id, url);

@@ -31,17 +31,17 @@ namespace Tests
         }
 
         [Fact]
-        public void FailedDownloadLeavesTheGameWaiting()
+        public void FailedDownloadStillStartsTheGameWithoutAClip()
         {
             var host = Play.Start();
             Storage.SetInt("store.song", 3);
             System.Environment.SetEnvironmentVariable("WWW_ROOT", Path.GetTempPath());
             try { host.Run("wait 3"); }
             finally { System.Environment.SetEnvironmentVariable("WWW_ROOT", null); }
-            // The download was tried and gave no file: its popup stays and no clip loads.
-            Assert.True(host.scene.controller.popups.process.states.create);
+            // The download was tried and gave no file: no clip loads, its popup hides and play starts.
+            Assert.False(host.scene.controller.popups.process.states.create);
             Assert.Null(host.scene.controller.controllers.songs.audioSource.clip);
-            Assert.Equal(Controller.State.NONE, host.scene.controller.state);
+            Assert.Equal(Controller.State.GAME, host.scene.controller.state);
         }
     }
 }
