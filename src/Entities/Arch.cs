@@ -86,14 +86,14 @@ namespace QuaroRio.Application.Entities {
 
         public virtual void EnableColliders() {
             // collider enabled
-            if (meshRenderer) {
+            if (meshCollider) {
                 meshCollider.enabled = true;
             }
         }
 
         public virtual void DisableColliders() {
             // collider disabled
-            if (meshRenderer) {
+            if (meshCollider) {
                 meshCollider.enabled = false;
             }
         }
