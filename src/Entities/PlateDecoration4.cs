@@ -23,6 +23,21 @@ namespace QuaroRio.Application.Entities
 
 			var hsl3 = ColorHSL.FromColor(child.main.startColor.color);
 			hsl3.h = hsl2.h;
+
+			// Only the hue changes: each colour keeps its own alpha.
+			var mainModule = main.main;
+			var colorMin = ColorHSL.ToColor(hsl);
+			var colorMax = ColorHSL.ToColor(hsl1);
+			colorMin.a = mainModule.startColor.colorMin.a;
+			colorMax.a = mainModule.startColor.colorMax.a;
+			mainModule.startColor = new ParticleSystem.MinMaxGradient() {
+				colorMin = colorMin,
+				colorMax = colorMax,
+			};
+			var childModule = child.main;
+			var color = ColorHSL.ToColor(hsl3);
+			color.a = childModule.startColor.color.a;
+			childModule.startColor = color;
 		}
 	}
 }
