@@ -443,7 +443,7 @@ namespace QuaroRio.Application
 
 		public SkinScheme GetSkinScheme(int skinIndex)
 		{
-			return skinSchemes[Math.Range(0, skinIndex, skinSchemes.Length - 1)];
+			return skinSchemes[Math.Range(skinIndex, 0, skinSchemes.Length - 1)];
 		}
 
 		public virtual Scheme GetScheme(int index)
