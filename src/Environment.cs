@@ -139,12 +139,12 @@ namespace QuaroRio.Application
 		public virtual void OnGame()
 		{
 			controller.generator.OnLose();
-			(parent as Node).SetPosition(0, 0, 0);
-			(controller.cameras.parent as Node).SetPositionY(0);
+			parent.SetPosition(0, 0, 0);
+			controller.cameras.parent.SetPositionY(0);
 			controller.controllers.songs.OnGame();
 			if (!controller.IsPause())
 			{
-				(controller.environment.background as Tweener).Sequence(
+				controller.environment.background.Sequence(
 					controller.environment.background.Fade(0.5f)
 				);
 
@@ -177,7 +177,7 @@ namespace QuaroRio.Application
 
 		public virtual void OnFinish()
 		{
-			(parent as Node).SetPosition(0, 0, 0);
+			parent.SetPosition(0, 0, 0);
 			controller.cameras.main.StopTweens();
 			controller.control.OnFinish();
 			controller.counter.OnFinish();
@@ -201,7 +201,7 @@ namespace QuaroRio.Application
 				case Controller.State.REVIVE:
 					Platform.Ad.OnFinish(delegate (bool state)
 					{
-						(controller.popups.process as Node).Destroy();
+						controller.popups.process.Destroy();
 						controller.Resume();
 						controller.environment.Reset();
 						controller.generator.Reset();
@@ -211,7 +211,7 @@ namespace QuaroRio.Application
 					{
 						controller.controllers.songs.Resume();
 						if (state) controller.popups.process.Show();
-						else (controller.popups.process as Node).Destroy();
+						else controller.popups.process.Destroy();
 					});
 					break;
 			}
@@ -325,8 +325,8 @@ namespace QuaroRio.Application
 
 		public virtual void OnPause(bool showPause = true)
 		{
-			(controller.cameras.main as Node).Pause();
-			(controller.character as Node).Pause();
+			controller.cameras.main.Pause();
+			controller.character.Pause();
 			controller.elements.Pause();
 			controller.control.UpdateGame();
 			controller.controllers.songs.Pause();
@@ -340,8 +340,8 @@ namespace QuaroRio.Application
 
 		public virtual void OnResume()
 		{
-			(controller.cameras.main as Node).Resume();
-			(controller.character as Node).Resume();
+			controller.cameras.main.Resume();
+			controller.character.Resume();
 			controller.elements.Resume();
 			controller.controllers.songs.Resume();
 			switch (controller.state)

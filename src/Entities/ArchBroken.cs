@@ -39,14 +39,14 @@ namespace QuaroRio.Application.Entities {
                     var subParticle = particleSystems[i];
                     ParticleSystem.MainModule main = subParticle.main;
                     main.gravityModifier = new ParticleSystem.MinMaxCurve() {
-                        constant = (float)particleGravityValue[i + 1].constant * value,
-                        constantMin = (float)particleGravityValue[i + 1].constantMin * value,
-                        constantMax = (float)particleGravityValue[i + 1].constantMax * value,
+                        constant = particleGravityValue[i + 1].constant * value,
+                        constantMin = particleGravityValue[i + 1].constantMin * value,
+                        constantMax = particleGravityValue[i + 1].constantMax * value,
                     };
                 }
                 var main1 = particleSystem.main;
                 main1.gravityModifier = new ParticleSystem.MinMaxCurve() {
-                    constant = (float)particleGravityValue[0].constant * value,
+                    constant = particleGravityValue[0].constant * value,
                 };
                 particleSystem.Play();
 

@@ -29,10 +29,10 @@ namespace QuaroRio.Application.Entities
 		protected override void OnCreate()
 		{
 			base.OnCreate();
-			(this as Node).SetParent(controller.environment.parent, false);
+			this.SetParent(controller.environment.parent, false);
 			UpdateTexture();
 
-			(this as Node).SetPositionY(-1000);
+			this.SetPositionY(-1000);
 			passed = false;
 			isBreakOut = false;
 			isDestroy = false;
@@ -43,7 +43,7 @@ namespace QuaroRio.Application.Entities
 				p.Create(true);
 				p.plate = this;
 				p.Reset();
-				(p as Node).SetParent(this, false);
+				p.SetParent(this, false);
 			}
 
 			StopAnimation();
@@ -85,7 +85,7 @@ namespace QuaroRio.Application.Entities
 
 		protected override void OnDestroy()
 		{
-			(this as Node).SetParent(null, false);
+			this.SetParent(null, false);
 			StopAnimation();
 			base.OnDestroy();
 		}
@@ -137,7 +137,7 @@ namespace QuaroRio.Application.Entities
 		/// </summary>
 		protected override void LateUpdate()
 		{
-			if (!isBreakOut && (this as Node).GetPositionY() > (controller.character as Node).GetPositionY() + 2)
+			if (!isBreakOut && this.GetPositionY() > controller.character.GetPositionY() + 2)
 				BreakOut();
 		}
 
@@ -163,9 +163,9 @@ namespace QuaroRio.Application.Entities
 					p.brokeIndex = 0;
 
 				var effect = controller.environment.GetCurrentSkin().archBrokenPool.GetPool(p.brokeIndex).Create() as ArchBroken;
-				(effect as Node).SetRotation((p as Node).GetRotation() + (this as Node).GetRotation() + (controller.environment.parent as Node).GetRotation());
-				(effect as Node).SetPositionY((this as Node).GetPositionY());
-				(effect as Node).SetParent(null, false);
+				effect.SetRotation(p.GetRotation() + this.GetRotation() + controller.environment.parent.GetRotation());
+				effect.SetPositionY(this.GetPositionY());
+				effect.SetParent(null, false);
 				// Copies the arch's texture so the pieces match the skin.
 				effect.SetTexture(p.meshRenderer.material.mainTexture);
 				effect.OnBroken();
@@ -173,7 +173,7 @@ namespace QuaroRio.Application.Entities
 
 			var skinPool = controller.environment.GetCurrentSkin();
 			var effect3 = skinPool.characterDecoration3.Create() as CharacterDecoration3;
-			(effect3 as Node).SetPositionY((this as Node).GetPositionY());
+			effect3.SetPositionY(this.GetPositionY());
 			effect3.OnBroken();
 
 			while (time < 2)

@@ -34,7 +34,7 @@ namespace QuaroRio.Application.Entities
 			{
 				p.Create(true);
 				p.Reset();
-				(p as Node).SetParent(this, false);
+				p.SetParent(this, false);
 			}
 		}
 

@@ -16,7 +16,7 @@ namespace QuaroRio.Application.Entities
 		{
 			var hsl = ColorHSL.FromColor(main.main.startColor.colorMin);
 			var hsl1 = ColorHSL.FromColor(main.main.startColor.colorMax);
-			var hsl2 = ColorHSL.FromColor((controller.control as Node).GetColor());
+			var hsl2 = ColorHSL.FromColor(controller.control.GetColor());
 
 			hsl.h = hsl2.h;
 			hsl1.h = hsl2.h;

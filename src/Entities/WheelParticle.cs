@@ -28,7 +28,7 @@ namespace QuaroRio.Application.Entities
 		/// </summary>
 		public virtual void SetSprite()
 		{
-			(this as Node).SetSprite(sprites.Random());
+			this.SetSprite(sprites.Random());
 		}
     }
 }

@@ -382,7 +382,7 @@ namespace QuaroRio.Application.Generators
                     plate = (Entities.Plate)controller.environment.GetCurrentSkin().plateFinish.GetRandomPool(0).Create();
                     // Random.Range(-5,5) with ints yields -5..4, and Mathf.Sign(0) is 1, so the
                     // turn is positive 6 times out of 10.
-                    constructAngle += Mathf.Sign((float)Random.Range(-5, 5)) * Random.Range(20, 60);
+                    constructAngle += Mathf.Sign(Random.Range(-5, 5)) * Random.Range(20, 60);
                 }
             }
             else if (index < m1)
@@ -402,7 +402,7 @@ namespace QuaroRio.Application.Generators
                     {
                         plate = (Entities.Plate)controller.environment.GetCurrentSkin().plateBegin.GetRandomPool(1).Create();
                     }
-                    constructAngle += Mathf.Sign((float)Random.Range(-5, 5)) * Random.Range(20, 60);
+                    constructAngle += Mathf.Sign(Random.Range(-5, 5)) * Random.Range(20, 60);
                 }
             }
             else if (index < m2)
@@ -415,7 +415,7 @@ namespace QuaroRio.Application.Generators
                 else
                 {
                     plate = (Entities.Plate)controller.environment.GetCurrentSkin().plateEasy.GetRandomPool(0).Create();
-                    constructAngle += Mathf.Sign((float)Random.Range(-5, 5)) * Random.Range(60, 80);
+                    constructAngle += Mathf.Sign(Random.Range(-5, 5)) * Random.Range(60, 80);
                 }
             }
             else if (index < m3)
@@ -427,7 +427,7 @@ namespace QuaroRio.Application.Generators
                 }
                 else
                 {
-                    constructAngle += Mathf.Sign((float)Random.Range(-5, 5)) * Random.Range(80, 120);
+                    constructAngle += Mathf.Sign(Random.Range(-5, 5)) * Random.Range(80, 120);
                     // Indices 9 and 10 get fixed animated mid plates, but only when the mid stage
                     // actually covers those indices.
                     switch (index)
@@ -455,20 +455,20 @@ namespace QuaroRio.Application.Generators
                 }
                 else
                 {
-                    constructAngle += Mathf.Sign((float)Random.Range(-5, 5)) * Random.Range(90, 180);
+                    constructAngle += Mathf.Sign(Random.Range(-5, 5)) * Random.Range(90, 180);
                     Pool pool = controller.environment.GetCurrentSkin().plateHard.GetRandomPool(0, 5);
                     // Remote flag that widens the hard pool pick beyond the 0..5 range.
                     if (Firebase.Parameters.GetInt("add_plate_hard", 0) == 1)
                     {
                         pool = controller.environment.GetCurrentSkin().plateHard.GetRandomPool(0);
                     }
-                    plate = (Entities.Plate)(pool.Create());
+                    plate = (Entities.Plate)pool.Create();
                 }
             }
             else
             {
                 plate = (Entities.Plate)controller.environment.GetCurrentSkin().plateFinish.GetRandomPool(0).Create();
-                constructAngle += Mathf.Sign((float)Random.Range(-5, 5)) * Random.Range(90, 180);
+                constructAngle += Mathf.Sign(Random.Range(-5, 5)) * Random.Range(90, 180);
             }
             if (plate == null)
                 plate = (Entities.Plate)controller.environment.GetCurrentSkin().plateEasy.GetRandomPool(0).Create();
