@@ -1,4 +1,3 @@
-using DG.Tweening;
 using QuaroRio.Application.Entities;
 using QuaroRio.Misc;
 using QuaroRio.Platform;
@@ -106,10 +105,9 @@ namespace QuaroRio.Application
             base.OnStart();
             // Startup work is deferred by half a second and runs inside a tween sequence, so it
             // happens after the other entities have finished their own OnStart.
-            this.Sequence(new Tween[]
-            {
+            this.Sequence(
                 this.Delay(0.5),
-                this.Finish(new TweenCallback(() =>
+                this.Finish(() =>
                 {
                     // Order matters here: the song list must be loaded before DownloadSong,
                     // because LoadSong indexes into the levels list built here.
@@ -120,7 +118,7 @@ namespace QuaroRio.Application
                     Platform.Ad.Fetch(Platform.Ad.Type.INTERSTITIAL);
                     // The first switch to GAME happens only after the current song's load has
                     // ended; when its download fails, gameplay starts without an audio clip.
-                    controllers.songs.DownloadSong(new System.Action(() =>
+                    controllers.songs.DownloadSong(() =>
                     {
                         environment.ReloadIndex();
                         ChangeState(Controller.State.GAME);
@@ -131,9 +129,9 @@ namespace QuaroRio.Application
                             Platform.Tracker.Events.Send(Platform.FireEvent.TUTORIAL_BEGIN, string.Empty);
                             counter.tutorialStart = true;
                         }
-                    }));
-                }))
-            });
+                    });
+                })
+            );
         }
 
         protected virtual void OnLose(int parameter)

@@ -10,7 +10,7 @@ using QuaroRio.Platform;
 using Firebase = QuaroRio.Platform.Firebase;
 
 namespace QuaroRio.Application {
-    [SkipAttribute]
+    [Skip]
     [System.Serializable]
     public class SongInfo
     {
@@ -24,14 +24,14 @@ namespace QuaroRio.Application {
         public string UnlockType;
     }
 
-    [SkipAttribute]
+    [Skip]
     [System.Serializable]
     public class SongList
     {
         public SongInfo[] data;
     }
 
-    [SkipAttribute]
+    [Skip]
     [System.Serializable]
     public class SongData
     {
@@ -45,7 +45,7 @@ namespace QuaroRio.Application {
         public string unlockType;
     }
 
-    [SkipAttribute]
+    [Skip]
     public class ControllerSongs : Entity
     {
         [System.Serializable]

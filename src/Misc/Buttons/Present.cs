@@ -22,15 +22,15 @@ namespace QuaroRio.Application.Misc.Buttons
             ACTIVE
         }
 
-        [UnityEngine.HeaderAttribute("Entity references")]
+        [UnityEngine.Header("Entity references")]
         public Controller controller;
 
-        [UnityEngine.HeaderAttribute("Button references")]
+        [UnityEngine.Header("Button references")]
         public Text text1;
 
         public Text text2;
 
-        [UnityEngine.HeaderAttribute("Present audio references")]
+        [UnityEngine.Header("Present audio references")]
         public Audio audio;
         
         protected State state;

@@ -5,13 +5,13 @@ namespace QuaroRio.Application.Misc.Buttons
 {
     public class Social : Button
     {
-        [UnityEngine.HeaderAttribute("Entity references")]
+        [UnityEngine.Header("Entity references")]
         public Controller controller;
 
-        [UnityEngine.HeaderAttribute("Social references")]
+        [UnityEngine.Header("Social references")]
         public Node background;
 
-        [UnityEngine.HeaderAttribute("SocialButton settings")]
+        [UnityEngine.Header("SocialButton settings")]
         public string index;
 
         protected override void OnCreate()
@@ -72,8 +72,8 @@ namespace QuaroRio.Application.Misc.Buttons
                 // animation.
                 this.Sequence
                 (
-                    Tweener_Delay.Delay(this, 0.5),
-                    Tweener_Misc.Finish(this, () =>
+                    this.Delay(0.5),
+                    this.Finish(() =>
                     {
                         if (Storage.GetBool(index)) return;
                         Storage.SetBool(index, true);
