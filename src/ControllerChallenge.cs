@@ -88,7 +88,6 @@ public class ControllerChallenge : Entity
                         for (var i = 0; i < 4; i++)
                         {
                             LevelSegment levelSegment = new LevelSegment();
-                            levelSegment = new LevelSegment();
                             levelSegment.beginCount = Math.Random(1, 2);
                             levelSegment.easyCount = Math.Random(1, 2);
                             levelSegment.midCount = Math.Random(2, 3);
@@ -127,7 +126,6 @@ public class ControllerChallenge : Entity
                         for (var i = 0; i < repeat; i++)
                         {
                             LevelSegment levelSegment = new LevelSegment();
-                            levelSegment = new LevelSegment();
                             // The lower bound is itself random. For example, with repeat 2,
                             // beginCount is drawn from Random(1 or 2, 2).
                             levelSegment.beginCount = Math.Random(Math.Random(1, 2), repeat );

@@ -449,7 +449,6 @@ namespace QuaroRio.Application
 		public virtual Scheme GetScheme(int index)
 		{
 			var skinIndex = GetSkinIndex();
-			var skinPool = controller.elements.skinPool[skinIndex];
 			var skinScheme = skinSchemes[skinIndex];
 			return skinScheme.schemeColors[index % skinScheme.schemeColors.Length];
 		}
@@ -462,7 +461,6 @@ namespace QuaroRio.Application
 		{
 			var colorIndex = controller.counter.values.plateIndex;
 			var skinIndex = GetSkinIndex();
-			var skinPool = controller.elements.skinPool[skinIndex];
 			var skinScheme = skinSchemes[skinIndex];
 			colorIndex %= skinScheme.schemeColors.Length;
 			return skinScheme.schemeColors[colorIndex];

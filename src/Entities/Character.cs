@@ -123,11 +123,9 @@ namespace QuaroRio.Application.Entities {
                 OnTrail(1);
             }
 
-            int score = passCount;
-
             // The score grows with the streak and the level: a third pass in a row at level 2 adds
             // 3 × 3 = 9.
-            score = passCount * (controller.counter.values.level + 1);
+            int score = passCount * (controller.counter.values.level + 1);
             controller.counter.OnScore(score);
 
             if (controller.screens.game.states.create) {
@@ -656,11 +654,9 @@ namespace QuaroRio.Application.Entities {
         protected override void Update() {
             base.Update();
 
-            float temp = passCount;
-
             // Drag grows with the streak: numberPlate 11, passCount 5 gives Lerp(1, 2, 0.5) = 1.5.
             // With numberPlate 1 this divides by zero.
-            this.GetComponents().rigidBody.drag = Mathf.Lerp(startDrag, finalDrag, temp * 1f / (controller.generator.components.plate.numberPlate - 1));
+            this.GetComponents().rigidBody.drag = Mathf.Lerp(startDrag, finalDrag, passCount * 1f / (controller.generator.components.plate.numberPlate - 1));
             if (!pause.state) {
                 if (controller.state == Controller.State.GAME) {
                     // Gravity comes on only after the generator index is past 0.

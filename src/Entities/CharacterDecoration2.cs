@@ -27,8 +27,8 @@ namespace QuaroRio.Application.Entities {
             var main = particleSystem.main;
             // Min and max use the same colour, so every particle gets exactly that colour.
             main.startColor = new ParticleSystem.MinMaxGradient() {
-                colorMin = controller.environment.GetScheme().effect,
-                colorMax = controller.environment.GetScheme().effect,
+                colorMin = color,
+                colorMax = color,
             };
             particleSystem.Play();
         }

@@ -20,7 +20,6 @@ namespace QuaroRio.Application.Entities {
 
         protected override void OnCreate() {
             base.OnCreate();
-            var particleSystems = GetComponentsInChildren<ParticleSystem>();
         }
 
         protected override void OnDestroy() {

@@ -149,11 +149,9 @@ namespace QuaroRio.Application.Entities
 		{
 			float time = 0;
 
-			var objectList = archList;
-
 			StopAnimation();
 
-			foreach (var p in objectList)
+			foreach (var p in archList)
 			{
 				p.DisableColliders();
 				p.Destroy(true);
@@ -194,11 +192,9 @@ namespace QuaroRio.Application.Entities
 			float speed = 0;
 			float time = 0;
 
-			List<Arch> objectList = archList;
-
 			StopAnimation();
 
-			foreach (var p in objectList)
+			foreach (var p in archList)
 			{
 				p.DisableColliders();
 				p.transform.parent = null;
@@ -209,7 +205,7 @@ namespace QuaroRio.Application.Entities
 				time += Time.deltaTime;
 				speed += Time.deltaTime * Physics.gravity.y * 2;
 
-				foreach (var p in objectList)
+				foreach (var p in archList)
 				{
 					var position = -p.transform.forward * Time.deltaTime * 50;
 					p.transform.position += new Vector3(position.x, speed * Time.deltaTime, position.z);

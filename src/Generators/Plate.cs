@@ -339,7 +339,7 @@ namespace QuaroRio.Application.Generators
 
         int GetValue(string key)
         {
-            return Firebase.Parameters.GetInt($"{key}", 0);
+            return Firebase.Parameters.GetInt(key, 0);
         }
 
         bool CheckTimeValue(PlatePosition pos, float value)
@@ -511,8 +511,7 @@ namespace QuaroRio.Application.Generators
                 plateInfo.index = index;
 
 
-                Entities.Plate plate = null;
-                plate = CreatePlateOld();
+                Entities.Plate plate = CreatePlateOld();
                 plate.position = plateInfo;
                 plate.SetPosition(plateInfo.position);
                 index++;
