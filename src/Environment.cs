@@ -108,13 +108,13 @@ namespace QuaroRio.Application
 				skinSchemes[j].schemeColors = new Scheme[strings.Length];
 				for (var i = 0; i < strings.Length; i++)
 				{
-					var strings1 = strings[i].TrimSplit(',');
+					var fields = strings[i].TrimSplit(',');
 					var scheme = new Scheme();
-					scheme.backgroundIndex = strings1[0];
-					scheme.platformIndex = strings1[1];
+					scheme.backgroundIndex = fields[0];
+					scheme.platformIndex = fields[1];
 					if (!Storage.GetBool("use_skin_config")) scheme.platformIndex = "0";
-					scheme.ballEmission = strings1[2].ToColor();
-					scheme.effect = strings1[3].ToColor();
+					scheme.ballEmission = fields[2].ToColor();
+					scheme.effect = fields[3].ToColor();
 					scheme.collision = (j == 1 ? "FF6C20" : "009EFF").ToColor();
 					scheme.ball = "6F6F6F".ToColor();
 					skinSchemes[j].schemeColors[i] = scheme;

@@ -40,7 +40,7 @@ namespace QuaroRio.Application.Entities {
 
         private int perfectCount = 1;
         public bool gameOver;
-        bool useGravity;
+        bool pendingJump;
         int passCount;
         /// <summary>
         /// With 3, the boost starts on the third ring passed in a row (passCount 3, since the check
@@ -211,7 +211,7 @@ namespace QuaroRio.Application.Entities {
                         // bounces, and the bounce breaks the plate.
                         if (IsBoost()) {
                             SpawnPaint(collision.gameObject.GetComponent<Arch>());
-                            useGravity = true;
+                            pendingJump = true;
                         } else {
                             OnFinish();
 
@@ -236,7 +236,7 @@ namespace QuaroRio.Application.Entities {
                     }
                     SpawnPaint(collision.gameObject.GetComponent<Arch>());
                     if (controller.state == Controller.State.GAME) {
-                        useGravity = true;
+                        pendingJump = true;
                     }
                     break;
                 case "Finish":
@@ -244,7 +244,7 @@ namespace QuaroRio.Application.Entities {
 
                         SpawnPaint(collision.gameObject.GetComponent<Arch>());
                         plate.BreakOut();
-                        useGravity = true;
+                        pendingJump = true;
 
                         // Plate index 0 is left without a stage change; other finish plates start
                         // the change to the next stage.
@@ -274,14 +274,14 @@ namespace QuaroRio.Application.Entities {
 
                         // spawn
                         Elements.SkinPool skin = controller.environment.GetCurrentSkin();
-                        var v = (CharacterDecoration2)skin.characterDecoration2.Create();
+                        var burst = (CharacterDecoration2)skin.characterDecoration2.Create();
                         // The two splashes 13 and 33 units below the ball mark the broken finish
                         // plate.
-                        v.SetPositionY(this.GetPositionY() - 13f);
-                        v.OnSplash();
-                        v = (CharacterDecoration2)skin.characterDecoration2.Create();
-                        v.SetPositionY(this.GetPositionY() - 33f);
-                        v.OnSplash();
+                        burst.SetPositionY(this.GetPositionY() - 13f);
+                        burst.OnSplash();
+                        burst = (CharacterDecoration2)skin.characterDecoration2.Create();
+                        burst.SetPositionY(this.GetPositionY() - 33f);
+                        burst.OnSplash();
                     }
                     break;
             }
@@ -303,9 +303,9 @@ namespace QuaroRio.Application.Entities {
 
                         if (Parameters.GetInt("popup_unlock_skin") == 1) {
                             int index = controller.environment.GetScheme().platformIndex.ToInt() + 1;
-                            bool state = controller.counter.IsPlateUnlock(index);
+                            bool unlocked = controller.counter.IsPlateUnlock(index);
 
-                            if (!state) {
+                            if (!unlocked) {
                                 // The prompt only appears when the stage counter returns 0;
                                 // otherwise the counter still moves forward.
                                 if (controller.counter.OnStageCounter() == 0) {
@@ -381,7 +381,7 @@ namespace QuaroRio.Application.Entities {
             gameOver = false;
             begin = true;
 
-            useGravity = false;
+            pendingJump = false;
             passCount = 0;
 
             this.SetPosition(0, 5, -7);
@@ -449,10 +449,10 @@ namespace QuaroRio.Application.Entities {
             if (plate) {
                 // The new plate is turned 90° either way at random, so the ball lands on a
                 // different part of it.
-                var v = Math.Probably(50) ? 90 : -90;
+                var angle = Math.Probably(50) ? 90 : -90;
                 var archplate = (Plate)controller.environment.GetCurrentSkin().plateBegin.GetPool(1).Create();
                 archplate.UpdateTexture(plate);
-                archplate.SetRotationY(v);
+                archplate.SetRotationY(angle);
                 archplate.SetPositionY(plate.GetPositionY());
                 archplate.position = plate.position;
                 plate.Destroy(true);
@@ -635,20 +635,20 @@ namespace QuaroRio.Application.Entities {
             }
             Elements.SkinPool skin = controller.environment.GetCurrentSkin();
 
-            var v = (CharacterDecoration1)skin.characterDecoration1.Create();
-            v.SetParent(null, false);
-            v.SetPositionX(controller.character.GetPositionX());
-            v.SetPositionZ(controller.character.GetPositionZ());
-            v.SetScale(0.65f);
+            var splash = (CharacterDecoration1)skin.characterDecoration1.Create();
+            splash.SetParent(null, false);
+            splash.SetPositionX(controller.character.GetPositionX());
+            splash.SetPositionZ(controller.character.GetPositionZ());
+            splash.SetScale(0.65f);
             // The world position is kept when parenting so the splash stays under the ball.
-            v.SetParent(currentPlatform, true);
-            currentPlatform.listCD.Add(v);
-            v.SetPositionY(1.65f);
-            v.OnSplash();
+            splash.SetParent(currentPlatform, true);
+            currentPlatform.listCD.Add(splash);
+            splash.SetPositionY(1.65f);
+            splash.OnSplash();
 
-            var r1 = (CharacterDecoration2)skin.characterDecoration2.Create();
-            r1.SetPositionY(this.GetPositionY() - 13f);
-            r1.OnSplash();
+            var burst = (CharacterDecoration2)skin.characterDecoration2.Create();
+            burst.SetPositionY(this.GetPositionY() - 13f);
+            burst.OnSplash();
         }
 
         protected override void Update() {
@@ -677,8 +677,8 @@ namespace QuaroRio.Application.Entities {
                 if (controller.state == Controller.State.GAME) {
                     // The bounce is done in LateUpdate, after all collision events of the step, so
                     // it runs once even when several rings are hit together.
-                    if (useGravity) {
-                        useGravity = false;
+                    if (pendingJump) {
+                        pendingJump = false;
                         Jump();
                     }
 

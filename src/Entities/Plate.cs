@@ -17,7 +17,7 @@ namespace QuaroRio.Application.Entities
 		public bool isDestroy;
 		public bool isTouch;
 		public Animator animator;
-		private DG.Tweening.DOTweenAnimation dOTweenAnimation;
+		private DG.Tweening.DOTweenAnimation tweenAnimation;
 
 		[HideInInspector]
 		public List<Arch> archList = new List<Arch>();
@@ -61,7 +61,7 @@ namespace QuaroRio.Application.Entities
 			}
 
 			if (GetComponent<Animator>()) animator = GetComponent<Animator>();
-			if (GetComponent<DG.Tweening.DOTweenAnimation>()) dOTweenAnimation = GetComponent<DG.Tweening.DOTweenAnimation>();
+			if (GetComponent<DG.Tweening.DOTweenAnimation>()) tweenAnimation = GetComponent<DG.Tweening.DOTweenAnimation>();
 
 			StopAnimation();
 		}
@@ -74,13 +74,13 @@ namespace QuaroRio.Application.Entities
 		public void StartAnimation()
 		{
 			if (animator) animator.enabled = true;
-			if (dOTweenAnimation) dOTweenAnimation.DOPlay();
+			if (tweenAnimation) tweenAnimation.DOPlay();
 		}
 
 		public void StopAnimation()
 		{
 			if (animator) animator.enabled = false;
-			if (dOTweenAnimation) dOTweenAnimation.DOPause();
+			if (tweenAnimation) tweenAnimation.DOPause();
 		}
 
 		protected override void OnDestroy()

@@ -14,20 +14,20 @@ namespace QuaroRio.Application.Entities
 		/// </summary>
 		protected override void UpdateColor()
 		{
-			var hsl = ColorHSL.FromColor(main.main.startColor.colorMin);
-			var hsl1 = ColorHSL.FromColor(main.main.startColor.colorMax);
-			var hsl2 = ColorHSL.FromColor(controller.control.GetColor());
+			var minHsl = ColorHSL.FromColor(main.main.startColor.colorMin);
+			var maxHsl = ColorHSL.FromColor(main.main.startColor.colorMax);
+			var controlHsl = ColorHSL.FromColor(controller.control.GetColor());
 
-			hsl.h = hsl2.h;
-			hsl1.h = hsl2.h;
+			minHsl.h = controlHsl.h;
+			maxHsl.h = controlHsl.h;
 
-			var hsl3 = ColorHSL.FromColor(child.main.startColor.color);
-			hsl3.h = hsl2.h;
+			var childHsl = ColorHSL.FromColor(child.main.startColor.color);
+			childHsl.h = controlHsl.h;
 
 			// Only the hue changes: each colour keeps its own alpha.
 			var mainModule = main.main;
-			var colorMin = ColorHSL.ToColor(hsl);
-			var colorMax = ColorHSL.ToColor(hsl1);
+			var colorMin = ColorHSL.ToColor(minHsl);
+			var colorMax = ColorHSL.ToColor(maxHsl);
 			colorMin.a = mainModule.startColor.colorMin.a;
 			colorMax.a = mainModule.startColor.colorMax.a;
 			mainModule.startColor = new ParticleSystem.MinMaxGradient() {
@@ -35,7 +35,7 @@ namespace QuaroRio.Application.Entities
 				colorMax = colorMax,
 			};
 			var childModule = child.main;
-			var color = ColorHSL.ToColor(hsl3);
+			var color = ColorHSL.ToColor(childHsl);
 			color.a = childModule.startColor.color.a;
 			childModule.startColor = color;
 		}

@@ -45,7 +45,7 @@ namespace QuaroRio.Application.Generators
         PlatePosition lastPostion;
 
         float constructAngle;
-        int num;
+        int countDivisor;
         public int stage;
 
         int segementCount;
@@ -183,7 +183,7 @@ namespace QuaroRio.Application.Generators
             // boostCount must be at least that long.
             levelIndex = Math.Range(controller.counter.values.level, 0, GetLevelSetting().beginCount.Count - 1);
             int lower = 0;
-            num = 1;
+            countDivisor = 1;
             // After repeated misses, shift plates toward the easier stages. Example:
             // lowerDifficulty 3, levelMissing 7, hardCount 9 gives lower = min(7/3, min(7,9)/3) =
             // 2.
@@ -191,15 +191,15 @@ namespace QuaroRio.Application.Generators
             {
                 lower = Math.Range(controller.counter.values.levelMissing / lowerDifficulty, 0, Mathf.Min(7, GetLevelSetting().hardCount[levelIndex]) / 3);
             }
-            // num is 1 here, so the divisions leave the counts unchanged.
-            m1 = GetLevelSetting().beginCount[levelIndex] / num + lower;
+            // countDivisor is 1 here, so the divisions leave the counts unchanged.
+            m1 = GetLevelSetting().beginCount[levelIndex] / countDivisor + lower;
             // Begin gains lower and easy gains 2*lower, while mid loses lower and hard loses
             // 2*lower. Total plates grow by lower overall, e.g. 5+3+0+0 with lower 1 gives m4 = 5.
-            m2 = m1 + GetLevelSetting().easyCount[levelIndex] / num + lower + lower;
-            m3 = m2 + GetLevelSetting().midCount[levelIndex] / num - lower;
+            m2 = m1 + GetLevelSetting().easyCount[levelIndex] / countDivisor + lower + lower;
+            m3 = m2 + GetLevelSetting().midCount[levelIndex] / countDivisor - lower;
             // With lower capped at min(7,hard)/3, hard keeps at least a third of its count, so m4
             // never drops below m3.
-            m4 = m3 + GetLevelSetting().hardCount[levelIndex] / num - lower - lower;
+            m4 = m3 + GetLevelSetting().hardCount[levelIndex] / countDivisor - lower - lower;
             numberPlate = m4;
         }
 
@@ -354,15 +354,14 @@ namespace QuaroRio.Application.Generators
         /// </summary>
         Entities.Plate CreatePlateOld()
         {
-            int index = this.index;
             Entities.Plate plate = null;
-            string levelBoostData = settings.levelSetting.boostCount[levelIndex];
-            int typePlateCount = -1;
+            string levelBoost = settings.levelSetting.boostCount[levelIndex];
+            int boostPlateType = -1;
             float boostangle = 0;
-            if (!string.IsNullOrEmpty(levelBoostData))
+            if (!string.IsNullOrEmpty(levelBoost))
             {
-                string[] values = levelBoostData.TrimSplit('|');
-                typePlateCount = values[0].ToInt();
+                string[] values = levelBoost.TrimSplit('|');
+                boostPlateType = values[0].ToInt();
                 boostangle = values[1].ToFloat();
             }
 
@@ -387,9 +386,9 @@ namespace QuaroRio.Application.Generators
             }
             else if (index < m1)
             {
-                if (typePlateCount >= 0)
+                if (boostPlateType >= 0)
                 {
-                    plate = (Entities.Plate)controller.environment.GetCurrentSkin().plateBegin.GetPool(typePlateCount).Create();
+                    plate = (Entities.Plate)controller.environment.GetCurrentSkin().plateBegin.GetPool(boostPlateType).Create();
                     constructAngle += boostangle;
                 }
                 else
@@ -407,9 +406,9 @@ namespace QuaroRio.Application.Generators
             }
             else if (index < m2)
             {
-                if (typePlateCount >= 0)
+                if (boostPlateType >= 0)
                 {
-                    plate = (Entities.Plate)controller.environment.GetCurrentSkin().plateBegin.GetPool(typePlateCount).Create();
+                    plate = (Entities.Plate)controller.environment.GetCurrentSkin().plateBegin.GetPool(boostPlateType).Create();
                     constructAngle += boostangle;
                 }
                 else
@@ -420,9 +419,9 @@ namespace QuaroRio.Application.Generators
             }
             else if (index < m3)
             {
-                if (typePlateCount >= 0)
+                if (boostPlateType >= 0)
                 {
-                    plate = (Entities.Plate)controller.environment.GetCurrentSkin().plateBegin.GetPool(typePlateCount).Create();
+                    plate = (Entities.Plate)controller.environment.GetCurrentSkin().plateBegin.GetPool(boostPlateType).Create();
                     constructAngle += boostangle;
                 }
                 else
@@ -448,9 +447,9 @@ namespace QuaroRio.Application.Generators
             }
             else if (index < m4)
             {
-                if (typePlateCount >= 0)
+                if (boostPlateType >= 0)
                 {
-                    plate = (Entities.Plate)controller.environment.GetCurrentSkin().plateBegin.GetPool(typePlateCount).Create();
+                    plate = (Entities.Plate)controller.environment.GetCurrentSkin().plateBegin.GetPool(boostPlateType).Create();
                     constructAngle += boostangle;
                 }
                 else
