@@ -12,8 +12,8 @@ namespace QuaroRio.Application {
         {
             base.OnStart();
 
-            // Both keys are read with Storage.GetInt; a first run relies on its default, which
-            // presumably yields the first mission.
+            // Both keys are read with Storage.GetInt; on a first run its default 0 gives mission
+            // index 1, the first mission.
             skipped = Storage.GetInt("missions.skipped");
             // The stored value is index - 1, so the + 1 restores the current mission index; Save
             // writes it back the same way.

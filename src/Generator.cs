@@ -164,11 +164,11 @@ namespace QuaroRio.Application
 				done = true;
 				for (int i = 0; i < transform.childCount; i++)
 				{
-					var _component = transform.GetChild(i).GetComponent<Generators.Components>();
+					var component = transform.GetChild(i).GetComponent<Generators.Components>();
 
-					_component.Create();
+					component.Create();
 
-					if (_component.State()) done = false;
+					if (component.State()) done = false;
 				}
 			}
 		}

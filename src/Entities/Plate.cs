@@ -230,9 +230,9 @@ namespace QuaroRio.Application.Entities
 				{
 					if (plate.archList.Count > 0)
 					{
-						foreach (Arch _arch in plate.archList)
+						foreach (Arch otherArch in plate.archList)
 						{
-							if (_arch.CompareTag("Normal"))
+							if (otherArch.CompareTag("Normal"))
 							{
 								arch.UpdateTexture();
 
