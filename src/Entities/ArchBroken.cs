@@ -44,8 +44,8 @@ namespace QuaroRio.Application.Entities {
                         constantMax = particleGravityValue[i + 1].constantMax * value,
                     };
                 }
-                var main1 = particleSystem.main;
-                main1.gravityModifier = new ParticleSystem.MinMaxCurve() {
+                var rootMain = particleSystem.main;
+                rootMain.gravityModifier = new ParticleSystem.MinMaxCurve() {
                     constant = particleGravityValue[0].constant * value,
                 };
                 particleSystem.Play();

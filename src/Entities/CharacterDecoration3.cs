@@ -34,14 +34,14 @@ namespace QuaroRio.Application.Entities {
         /// settings make it play.
         /// </summary>
         public void OnBroken() {
-            var main = splash.main;
-            main.startColor = controller.environment.GetScheme().effect;
+            var splashMain = splash.main;
+            splashMain.startColor = controller.environment.GetScheme().effect;
 
-            var main1 = drop.main;
-            main1.startColor = controller.environment.GetScheme().effect;
+            var dropMain = drop.main;
+            dropMain.startColor = controller.environment.GetScheme().effect;
 
             float value = -9.8f / Physics.gravity.y;
-            main1.gravityModifier = new ParticleSystem.MinMaxCurve(minMaxCurve.constantMin * value, minMaxCurve.constantMax * value);
+            dropMain.gravityModifier = new ParticleSystem.MinMaxCurve(minMaxCurve.constantMin * value, minMaxCurve.constantMax * value);
             drop.Play();
         }
 
